@@ -42,11 +42,9 @@ namespace syteren
 				path += "\\Mozilla\\Firefox\\Profiles\\";
 				DirectoryInfo diFix = new DirectoryInfo(path);
 				// Cache lives under the local application data folder, the databases under the
-				// roaming one. Anything but exactly one matching profile returns early, before the
-				// UI calls, so no row update and no progress step are sent.
+				// roaming one. The first matching profile is read; with none, the index throws and
+				// the count stays 0.
 				DirectoryInfo[] rgdiFix = diFix.GetDirectories("*.default");
-				if (rgdiFix.Length != 1)
-					return;
 				path = path + rgdiFix[0].Name + "\\Cache";
 
 				diFix = new DirectoryInfo(path);
@@ -188,18 +186,9 @@ namespace syteren
 				path += "\\Mozilla\\Firefox\\Profiles\\";
 				DirectoryInfo diFix = new DirectoryInfo(path);
 				DirectoryInfo[] rgdiFix = diFix.GetDirectories("*.default");
-				// Same exactly-one-profile rule as readCache, with the same early return past the
-				// UI calls. A missing places.sqlite returns the same way.
-				if (rgdiFix.Length != 1)
-				{
-					return;
-				}
+				// Same profile rule as readCache. A missing places.sqlite counts 0.
 				path = path + rgdiFix[0].Name + "\\places.sqlite";
-				if (!File.Exists(path))
-				{
-					return;
-				}
-			
+				if (File.Exists(path))
 				using (SQLiteConnection cn = new SQLiteConnection("Data Source=" + path))
 					using (SQLiteCommand selCommand = cn.CreateCommand())
 					{
@@ -236,13 +225,8 @@ namespace syteren
 				path += "\\Mozilla\\Firefox\\Profiles\\";
 				DirectoryInfo diFix = new DirectoryInfo(path);
 				DirectoryInfo[] rgdiFix = diFix.GetDirectories("*.default");
-				if (rgdiFix.Length != 1)
-					return;
 				path = path + rgdiFix[0].Name + "\\places.sqlite";
-				if (!File.Exists(path))
-				{
-					return;
-				}
+				if (File.Exists(path))
 				using (SQLiteConnection cn = new SQLiteConnection("Data Source=" + path))
 					using (SQLiteCommand selCommand = cn.CreateCommand())
 					{
@@ -278,18 +262,9 @@ namespace syteren
 				path += "\\Mozilla\\Firefox\\Profiles\\";
 				DirectoryInfo diFix = new DirectoryInfo(path);
 				DirectoryInfo[] rgdiFix = diFix.GetDirectories("*.default");
-				// Returns before the UI calls on anything but one profile or a missing
-				// downloads.sqlite.
-				if (rgdiFix.Length != 1)
-				{
-					return;
-				}
+				// Newer versions have no downloads.sqlite; a missing one counts 0.
 				path = path + rgdiFix[0].Name + "\\downloads.sqlite";
-				if (!File.Exists(path))
-				{
-					return;
-				}
-			
+				if (File.Exists(path))
 				using (SQLiteConnection cn = new SQLiteConnection("Data Source=" + path))
 					using (SQLiteCommand selCommand = cn.CreateCommand())
 					{
@@ -326,13 +301,8 @@ namespace syteren
 				path += "\\Mozilla\\Firefox\\Profiles\\";
 				DirectoryInfo diFix = new DirectoryInfo(path);
 				DirectoryInfo[] rgdiFix = diFix.GetDirectories("*.default");
-				if (rgdiFix.Length != 1)
-					return;
 				path = path + rgdiFix[0].Name + "\\downloads.sqlite";
-				if (!File.Exists(path))
-				{
-					return;
-				}
+				if (File.Exists(path))
 				using (SQLiteConnection cn = new SQLiteConnection("Data Source=" + path))
 					using (SQLiteCommand selCommand = cn.CreateCommand())
 					{

@@ -21,8 +21,7 @@ namespace syteren
             {
                 string wdir = Path.Combine(Environment.GetEnvironmentVariable("USERPROFILE"), "Local Settings\\Application Data\\Apple Computer\\QuickTime\\downloads");
                 DirectoryInfo di = new DirectoryInfo(wdir);
-                if (!Directory.Exists(di.FullName))
-                    return;
+                // A missing folder throws here and counts 0.
                 foreach (FileInfo fi in di.GetFiles("*.*", SearchOption.AllDirectories))
                 {
                     count++;

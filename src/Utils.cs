@@ -491,6 +491,45 @@ namespace syteren
 
         }
 
+        /// <summary>
+        /// Counts the files below dir whose names match pattern and adds their lengths to size. A
+        /// missing or unreadable folder counts 0.
+        /// </summary>
+        public static int CountFiles(string dir, string pattern, ref long size)
+        {
+            int count = 0;
+            try
+            {
+                foreach (FileInfo fi in new DirectoryInfo(dir).GetFiles(pattern, SearchOption.AllDirectories))
+                {
+                    count++;
+                    size += fi.Length;
+                }
+            }
+            catch
+            {
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// Deletes the files below dir whose names match pattern; the folders stay.
+        /// </summary>
+        public static void DeleteFiles(string dir, string pattern)
+        {
+            try
+            {
+                foreach (FileInfo fi in new DirectoryInfo(dir).GetFiles(pattern, SearchOption.AllDirectories))
+                {
+                    File.SetAttributes(fi.FullName, FileAttributes.Normal);
+                    fi.Delete();
+                }
+            }
+            catch
+            {
+            }
+        }
+
         // Word wrap
 
         public static string GetWrappedText(string Text, int LineLength)

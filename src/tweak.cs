@@ -548,8 +548,8 @@ namespace syteren
 		}
 
         /// <summary>
-        /// status is stored as AutoEndTasks as given. Only the exact, case-sensitive string "true"
-        /// selects the short timeouts: 10000 ms = 10 s for apps and services at shutdown. Any other
+        /// status is stored as AutoEndTasks as given. "1", as checkNonreponse reads it, selects the
+        /// short timeouts: 10000 ms = 10 s for apps and services at shutdown. Any other
         /// status uses 20000 ms = 20 s.
         /// </summary>
         public static void closeNonreponse(String status)
@@ -559,7 +559,7 @@ namespace syteren
 				RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Control Panel\Desktop", true);
                 RegistryKey k = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control", true);
                 key.SetValue("AutoEndTasks", status);
-                if (status == "true")
+                if (status == "1")
                 {
                     key.SetValue("WaitToKillAppTimeout","10000");
                     key.SetValue("HungAppTimeout ","5000");
