@@ -20,7 +20,7 @@ namespace syteren
 			get { return this.mState; }
 		}
 
-		public void Toggle()
+		public new void Toggle()
 		{
 			SetState(this.Checked ? CheckBoxState.Checked : CheckBoxState.Unchecked);
 			foreach (TreeNode node in this.Nodes)
