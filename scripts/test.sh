@@ -20,4 +20,6 @@ export http_proxy=http://127.0.0.1:9
 mkdir -p "$HOME" "$MONO_REGISTRY_PATH"
 . "$top/scripts/env.sh" "$tmp/root"
 . "$top/scripts/stubs.sh"
+sed "s|%ROOT%|$tmp/root|g" "$top/tests/registry.reg" > "$tmp/registry.reg"
+mono "$bin/regedit-tool.exe" /I /S "$tmp/registry.reg"
 xvfb-run -a dotnet test "$top/tests/syteren.Tests.csproj" --no-build "$@"

@@ -15,10 +15,12 @@ namespace syteren.Tests
 		public void EachPageButtonShowsItsPage()
 		{
 			Form1 f = App.Form;
+			// The Registry page shows whichever of its two panels was showing when it was left.
 			App.Ui(() => f.m_btnRegistry.PerformClick());
-			Assert.True(App.Ui(() => UIRegCleaner.m_pnlScan.Visible));
+			bool results = App.Ui(() => UIRegCleaner.m_pnlScanProgress.Visible);
+			Assert.True(App.Ui(() => UIRegCleaner.m_pnlScan.Visible != results));
 			App.Ui(() => f.m_btnCleaner.PerformClick());
-			Assert.True(App.Ui(() => UIcleaner.m_pnlClean.Visible && !UIRegCleaner.m_pnlScan.Visible));
+			Assert.True(App.Ui(() => UIcleaner.m_pnlClean.Visible && !UIRegCleaner.m_pnlScan.Visible && !UIRegCleaner.m_pnlScanProgress.Visible));
 			App.Ui(() => f.m_btnTools.PerformClick());
 			Assert.True(App.Ui(() => UITool.m_pnlTool.Visible && !UIcleaner.m_pnlClean.Visible));
 			App.Ui(() => f.m_btnRestore.PerformClick());
@@ -26,7 +28,7 @@ namespace syteren.Tests
 			App.Ui(() => f.m_btnTweaks.PerformClick());
 			Assert.True(App.Ui(() => TweakUI.m_pnlTweak.Visible && !UIBackup.m_mainbkPanel.Visible));
 			App.Ui(() => f.m_btnRegistry.PerformClick());
-			Assert.True(App.Ui(() => UIRegCleaner.m_pnlScan.Visible && !TweakUI.m_pnlTweak.Visible));
+			Assert.True(App.Ui(() => UIRegCleaner.m_pnlScanProgress.Visible == results && UIRegCleaner.m_pnlScan.Visible != results && !TweakUI.m_pnlTweak.Visible));
 		}
 
 		[Fact]
