@@ -15,13 +15,11 @@ static MonoClass *winapi_class(void)
 {
 	static MonoClass *klass;
 	if (!klass) {
-		MonoAssemblyName *name = mono_assembly_name_new("WinStubs");
 		MonoImageOpenStatus status;
-		MonoAssembly *assembly = mono_assembly_loaded(name);
-		if (!assembly)
-			assembly = mono_assembly_load(name, NULL, &status);
-		mono_assembly_name_free(name);
-		klass = mono_class_from_name(mono_assembly_get_image(assembly), "WinStubs", "WinApi");
+		MonoImage *image = mono_image_loaded("WinStubs");
+		if (!image)
+			image = mono_assembly_get_image(mono_assembly_load_with_partial_name("WinStubs", &status));
+		klass = mono_class_from_name(image, "WinStubs", "WinApi");
 	}
 	return klass;
 }
@@ -138,13 +136,15 @@ uint32_t SearchPath(const wchar *lpPath, const wchar *lpFileName, const wchar *l
 	return n;
 }
 
-/* There are no short names here: the long path is the short one. */
+/* There are no short names here: the short path is the long one in this system's own form,
+ * with '/' for each backslash, which a command line passes on unchanged. */
 int32_t GetShortPathNameA(const char *lpszLongPath, char *lpszShortPath, int32_t cchBuffer)
 {
-	int32_t n = strlen(lpszLongPath);
+	int32_t i, n = strlen(lpszLongPath);
 	if (n + 1 > cchBuffer)
 		return n + 1;
-	memcpy(lpszShortPath, lpszLongPath, n + 1);
+	for (i = 0; i <= n; i++)
+		lpszShortPath[i] = lpszLongPath[i] == '\\' ? '/' : lpszLongPath[i];
 	return n;
 }
 

@@ -125,10 +125,16 @@ namespace syteren.Tests
 			Assert.Contains("\"number\"=dword:0000000a", text);
 			values.Flush();
 
-			Thread restore = new Thread(() => backup.ImportKey(backups[backups.Length - 1]));
-			restore.Start();
+			// Restore page: the backup is listed; select it and press Restore.
+			App.Ui(() => App.Form.m_btnRestore.PerformClick());
+			ListView list = App.Field<ListView>(typeof(UIBackup), "m_lvwBk");
+			App.Ui(() =>
+			{
+				foreach (ListViewItem item in list.Items)
+					item.Selected = item.Text == Path.GetFileName(backups[backups.Length - 1]);
+			});
+			App.Click(App.Field<PictureBox>(typeof(UIBackup), "m_btnRetore", App.Field<UIBackup>(typeof(Form1), "m_backup", App.Form)));
 			Assert.Equal("Restored successfully!", App.Answer("OK"));
-			restore.Join();
 
 			string now = Export(@"HKEY_CURRENT_USER\Software\BackupTest").ToLowerInvariant();
 			Assert.Contains("\"path\"=\"c:\\\\x\\\\y.exe\"", now);
