@@ -87,6 +87,8 @@ namespace syteren.Tests
 						if (f == m_form || !f.Visible)
 							continue;
 						FieldInfo msg = f.GetType().GetField("msgbox_text", All);
+						if (msg == null && !(f is myMessageBox))
+							continue;
 						string found = msg != null ? (string)msg.GetValue(f) : Texts(f);
 						Button btn = null;
 						foreach (Control c in f.Controls)
@@ -147,6 +149,43 @@ namespace syteren.Tests
 		public static string LocalAppData
 		{
 			get { return Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData); }
+		}
+
+		/// <summary>
+		/// Writes a Shell Link (.lnk) file: header, LinkInfo with the target as local base path,
+		/// and the description and working directory as Unicode StringData.
+		/// </summary>
+		public static void Shortcut(string lnk, string target, string workingDir, string description = "")
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(lnk));
+			using (BinaryWriter w = new BinaryWriter(File.Create(lnk)))
+			{
+				w.Write(0x4C);
+				w.Write(new Guid("00021401-0000-0000-C000-000000000046").ToByteArray());
+				w.Write(0x2 | 0x4 | 0x10 | 0x80);
+				w.Write(new byte[76 - 24]);
+				byte[] path = System.Text.Encoding.UTF8.GetBytes(target + "\0");
+				int volume = 17;
+				w.Write(28 + volume + path.Length + 1);
+				w.Write(28);
+				w.Write(1);
+				w.Write(28);
+				w.Write(28 + volume);
+				w.Write(0);
+				w.Write(28 + volume + path.Length);
+				w.Write(volume);
+				w.Write(3);
+				w.Write(0);
+				w.Write(16);
+				w.Write((byte)0);
+				w.Write(path);
+				w.Write((byte)0);
+				foreach (string s in new[] { description, workingDir })
+				{
+					w.Write((ushort)s.Length);
+					w.Write(System.Text.Encoding.Unicode.GetBytes(s));
+				}
+			}
 		}
 
 		/// <summary>

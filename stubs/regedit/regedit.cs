@@ -18,6 +18,9 @@ class RegEdit
 	{
 		if (args.Length == 0)
 		{
+			// The program stores LastKey just before it starts regedit, and Mono writes a
+			// process's registry changes to its files three seconds later.
+			System.Threading.Thread.Sleep(4000);
 			RegistryKey applet = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Applets\Regedit");
 			Console.WriteLine("regedit: " + (applet == null ? "" : applet.GetValue("LastKey")));
 			return 0;
