@@ -52,23 +52,11 @@ namespace Shell32
 
 		/// <summary>
 		/// Column 3 is the size as Explorer shows it: whole kilobytes, rounded up ("12 KB").
-		/// Other columns: 0 the name, 1 the original location, 2 the date deleted.
 		/// </summary>
 		public string GetDetailsOf(object vItem, int iColumn)
 		{
 			FolderItem item = (FolderItem)vItem;
-			switch (iColumn)
-			{
-				case 0:
-					return item.Name;
-				case 1:
-					return Path.GetDirectoryName(item.Path);
-				case 2:
-					return File.GetLastWriteTime(item.Path).ToString();
-				case 3:
-					return string.Format("{0:N0} KB", (item.Size + 1023) / 1024);
-			}
-			return "";
+			return iColumn == 3 ? string.Format("{0:N0} KB", (item.Size + 1023) / 1024) : "";
 		}
 	}
 
@@ -100,11 +88,6 @@ namespace Shell32
 		}
 
 		public string Path { get; private set; }
-
-		public string Name
-		{
-			get { return System.IO.Path.GetFileName(Path); }
-		}
 
 		/// <summary>
 		/// A folder's size is that of all the files below it.

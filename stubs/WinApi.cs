@@ -22,7 +22,6 @@ namespace WinStubs
 				case "HKEY_CLASSES_ROOT": return Registry.ClassesRoot;
 				case "HKEY_CURRENT_USER": return Registry.CurrentUser;
 				case "HKEY_LOCAL_MACHINE": return Registry.LocalMachine;
-				case "HKEY_USERS": return Registry.Users;
 			}
 			return null;
 		}
@@ -34,7 +33,6 @@ namespace WinStubs
 				case 0x80000000: return Registry.ClassesRoot;
 				case 0x80000001: return Registry.CurrentUser;
 				case 0x80000002: return Registry.LocalMachine;
-				case 0x80000003: return Registry.Users;
 			}
 			RegistryKey key;
 			lock (m_keys)

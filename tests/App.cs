@@ -109,6 +109,17 @@ namespace syteren.Tests
 			throw new TimeoutException("no message box");
 		}
 
+		/// <summary>
+		/// Waits up to 30 s for done, on the UI thread, then asserts it: what a handler does after
+		/// its message box is answered runs a moment later.
+		/// </summary>
+		public static void Until(Func<bool> done)
+		{
+			for (int i = 0; i < 300 && !Ui(done); i++)
+				Thread.Sleep(100);
+			Assert.True(Ui(done));
+		}
+
 		private static string Texts(Control f)
 		{
 			foreach (Control c in f.Controls)

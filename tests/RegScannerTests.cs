@@ -83,7 +83,7 @@ namespace syteren.Tests
 			App.Click(App.Field<PictureBox>(typeof(UIRegCleaner), "m_BtnSyteRen"));
 			Assert.Equal("Do you want to backup before fix the problems?", App.Answer("No"));
 			while (!App.Answer("OK").StartsWith("Removed problems successfully!")) { }
-			Assert.True(App.Ui(() => App.Form.Enabled));
+			App.Until(() => App.Form.Enabled);
 
 			Assert.Null(Registry.ClassesRoot.OpenSubKey(@"CLSID\{00000000-0000-0000-0000-000000000BAD}"));
 			Assert.NotNull(Registry.ClassesRoot.OpenSubKey(@"CLSID\{00000000-0000-0000-0000-00000000600D}"));
@@ -94,7 +94,7 @@ namespace syteren.Tests
 
 			// Nothing invalid is left; a ticked category with nothing in it still ends the scan.
 			Assert.Empty(ScanNow("m_cbxAppPth", "m_cbxDlls", "m_cbxFonts", "m_cbxDrvs", "m_cbxCOM1", "m_cbxFileType", "m_cbxCOMAppId", "m_cbxExplorer", "m_cbxHelp", "m_cbxMUI"));
-			Assert.True(App.Ui(() => App.Field<Label>(typeof(UIRegCleaner), "m_lbl1").Visible));
+			App.Until(() => App.Field<Label>(typeof(UIRegCleaner), "m_lbl1").Visible);
 			Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\Drivers32");
 			Assert.Empty(ScanNow("m_cbxDrvs"));
 		}

@@ -26,13 +26,6 @@ namespace syteren.Tests
 			});
 		}
 
-		private static void WaitFor(Func<bool> done)
-		{
-			for (int i = 0; i < 300 && !done(); i++)
-				Thread.Sleep(100);
-			Assert.True(done());
-		}
-
 		private static void Select(ListView list, string text)
 		{
 			App.Ui(() =>
@@ -66,17 +59,17 @@ namespace syteren.Tests
 				App.Ui(() => { UnInstallerTool.parseRegistry(); UnInstallerTool.populateListView(); });
 				UnInstallerTool.StartMenuThread();
 			}
-			WaitFor(() => Find(list, "Test Uninst") != null && Find(list, "LeftApp") != null);
+			App.Until(() => Find(list, "Test Uninst") != null && Find(list, "LeftApp") != null);
 
 			Select(list, "Test Uninst");
 			App.Click(App.Field<Button>(typeof(UnInstallerTool), "m_btnUninstall"));
-			WaitFor(() => File.Exists(marker));
+			App.Until(() => File.Exists(marker));
 			Assert.Equal("done", File.ReadAllText(marker).Trim());
 
 			Select(list, "LeftApp");
 			App.Click(App.Field<Button>(typeof(UnInstallerTool), "m_btnUninstall"));
 			UnNormalUninstaller un = null;
-			WaitFor(() => (un = App.Ui(() =>
+			App.Until(() => (un = App.Ui(() =>
 			{
 				foreach (Form f in Application.OpenForms)
 					if (f is UnNormalUninstaller)
@@ -86,7 +79,7 @@ namespace syteren.Tests
 			App.Ui(() => App.Field<Button>(typeof(UnNormalUninstaller), "button2", un).PerformClick());
 			Assert.Equal("LeftApp", App.Answer());
 			ListView found = App.Field<ListView>(typeof(UnNormalUninstaller), "m_ListVew", un);
-			WaitFor(() => App.Ui(() => App.Field<Button>(typeof(UnNormalUninstaller), "button2", un).Enabled));
+			App.Until(() => App.Ui(() => App.Field<Button>(typeof(UnNormalUninstaller), "button2", un).Enabled));
 			Assert.Contains(@"hkey_local_machine\software\leftsoft\leftapp", App.Rows(found).ConvertAll(r => r[0].ToLowerInvariant()));
 			App.Ui(() => un.Close());
 		}

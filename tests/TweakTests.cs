@@ -39,9 +39,7 @@ namespace syteren.Tests
 			});
 			App.Click(App.Field<Button>(typeof(TweakUI), "m_btnTweak"));
 			Assert.StartsWith("All changes will affect", App.Answer());
-			App.Ui(() => { });
-
-			Assert.Equal(0, policies.GetValue("NoClose"));
+			App.Until(() => 0.Equals(policies.GetValue("NoClose")));
 			Assert.Equal(4, policies.GetValue("NoViewOnDrive"));
 			Assert.Equal(145, policies.GetValue("NoDriveTypeAutoRun"));
 			Assert.Equal(1, policies.GetValue("DisallowRun"));

@@ -45,10 +45,9 @@ class RegEdit
 	{
 		switch (name.ToUpperInvariant())
 		{
-			case "HKEY_CLASSES_ROOT": case "HKCR": return Registry.ClassesRoot;
-			case "HKEY_CURRENT_USER": case "HKCU": return Registry.CurrentUser;
-			case "HKEY_LOCAL_MACHINE": case "HKLM": return Registry.LocalMachine;
-			case "HKEY_USERS": case "HKU": return Registry.Users;
+			case "HKEY_CLASSES_ROOT": return Registry.ClassesRoot;
+			case "HKEY_CURRENT_USER": return Registry.CurrentUser;
+			case "HKEY_LOCAL_MACHINE": return Registry.LocalMachine;
 		}
 		return null;
 	}
