@@ -245,13 +245,11 @@ namespace syteren
 		private static void RunUninstaller(object command)
 		{
 			string cmd = ((string)command).Trim();
-			string program = cmd;
-			string arguments = "";
 			int end = cmd.StartsWith("\"") ? cmd.IndexOf('"', 1) + 1 : cmd.ToLower().IndexOf(".exe") + 4;
 			if (end <= 3)
 				end = cmd.IndexOf(' ') < 0 ? cmd.Length : cmd.IndexOf(' ');
-			program = cmd.Substring(0, end).Trim('"');
-			arguments = cmd.Substring(end).Trim();
+			string program = cmd.Substring(0, end).Trim('"');
+			string arguments = cmd.Substring(end).Trim();
 			try
 			{
 				Process.Start(program, arguments).WaitForExit();

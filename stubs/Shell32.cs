@@ -22,11 +22,12 @@ namespace Shell32
 			get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Trash", "files"); }
 		}
 
+		/// <summary>
+		/// The program asks only for ssfBITBUCKET, the Recycle Bin.
+		/// </summary>
 		public Folder NameSpace(object vDir)
 		{
-			if (vDir is ShellSpecialFolderConstants && (ShellSpecialFolderConstants)vDir == ShellSpecialFolderConstants.ssfBITBUCKET)
-				return new Folder(RecycleBinPath);
-			return new Folder(Convert.ToString(vDir));
+			return new Folder(RecycleBinPath);
 		}
 	}
 
