@@ -1,11 +1,13 @@
+using System;
 using System.Collections;
 using System.Windows.Forms;
 
 namespace syteren
 {
 	/// <summary>
-	/// Compares two rows by the text of column SortColumn, case-insensitively. Order None leaves
-	/// the rows as they are; Descending reverses the result.
+	/// Compares two rows by column SortColumn: as numbers when both texts are numbers, as dates
+	/// when both are dates, else as text, case-insensitively. Order None leaves the rows as they
+	/// are; Descending reverses the result.
 	/// </summary>
 	public class ListViewColumnSorter : IComparer
 	{
@@ -16,9 +18,17 @@ namespace syteren
 
 		public int Compare(object x, object y)
 		{
-			ListViewItem itemX = (ListViewItem)x;
-			ListViewItem itemY = (ListViewItem)y;
-			int result = ObjectCompare.Compare(itemX.SubItems[SortColumn].Text, itemY.SubItems[SortColumn].Text);
+			string textX = ((ListViewItem)x).SubItems[SortColumn].Text;
+			string textY = ((ListViewItem)y).SubItems[SortColumn].Text;
+			long numberX, numberY;
+			DateTime dateX, dateY;
+			int result;
+			if (long.TryParse(textX, out numberX) && long.TryParse(textY, out numberY))
+				result = numberX.CompareTo(numberY);
+			else if (DateTime.TryParse(textX, out dateX) && DateTime.TryParse(textY, out dateY))
+				result = dateX.CompareTo(dateY);
+			else
+				result = ObjectCompare.Compare(textX, textY);
 			if (Order == SortOrder.Ascending)
 				return result;
 			if (Order == SortOrder.Descending)

@@ -342,11 +342,13 @@ namespace syteren
 		
 		private static void ExportValueString(RegistryKey rKey, string valueName, string value)
 		{
-			// .reg syntax escapes backslashes in value names, so a\b becomes a\\b.
+			// .reg syntax escapes backslashes in value names, so a\b becomes a\\b, and in string
+			// data also quotes, so "a" becomes \"a\".
 			string newValueName = valueName.Replace(@"\", @"\\");
+			string newValue = value.Replace(@"\", @"\\").Replace("\"", "\\\"");
 			FileAppend(strNewFile, "");
 			FileAppend(strNewFile, "["+  rKey.Name + "]");
-			FileAppend(strNewFile, '"' + newValueName + '"' + "=" + '"' + value + '"');
+			FileAppend(strNewFile, '"' + newValueName + '"' + "=" + '"' + newValue + '"');
 		
 		}
 		

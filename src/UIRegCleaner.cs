@@ -1433,6 +1433,18 @@ namespace syteren
 			threadCurrent.Start();
 		}
 
+		/// <summary>
+		/// Cancel branch: puts the entries Fix Now moved back into m_ErrList, so a later Fix Now
+		/// finds them again, and enables the form disabled in Backup.
+		/// </summary>
+		public static void CancelBackup()
+		{
+			for (int i = 0; i < m_FixErrList.Count; i++)
+				m_ErrList.Add((string)m_FixErrList[i].Key, m_FixErrList[i].Value);
+			m_FixErrList.Clear();
+			m_this.Enabled = true;
+		}
+
 		private static void FixProblemsWithoutbackup()
 		{
 			backup.clearErrors(m_FixErrList);
@@ -1463,8 +1475,7 @@ namespace syteren
 		/// <summary>
 		/// Moves each checked row's entry from m_ErrList to m_FixErrList, using the row Tag (1 or
 		/// 2, set by StoreInvalidErr2) to pick the column holding the key. An empty key ends the
-		/// loop, so later checked rows stay behind. m_FixErrList is only cleared at scan start, so
-		/// repeated Fix Now presses add to it.
+		/// loop, so later checked rows stay behind. CancelBackup moves them back.
 		/// </summary>
 		private void GenerateFixErrList()
 		{

@@ -71,7 +71,7 @@ namespace syteren
 					else if (result == DialogResult.No)
 						UIRegCleaner.NoBackup();
 					else
-						owner.Enabled = true;
+						UIRegCleaner.CancelBackup();
 					break;
 				case MessageBoxButtons.okcancelpg:
 					m_wait = box;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -80,6 +81,28 @@ namespace syteren.Tests
 			Assert.Equal(expected, rows);
 			Assert.Equal(expected.Count.ToString(), App.Ui(() => App.Field<Label>(typeof(UIRegCleaner), "m_lblErr").Text));
 
+			// BadRun unticked; Cancel changes nothing, and the next Fix Now asks again.
+			App.Ui(() => UIRegCleaner.m_ErrListVw.Items.Cast<ListViewItem>().First(i => i.SubItems[1].Text == "BadRun").Checked = false);
+			App.Click(App.Field<PictureBox>(typeof(UIRegCleaner), "m_BtnSyteRen"));
+			Assert.Equal("Do you want to backup before fix the problems?", App.Answer("Cancel"));
+			App.Until(() => App.Form.Enabled);
+			Assert.Equal(expected.Count, App.Field<MyCollection>(typeof(UIRegCleaner), "m_ErrList").Count);
+			string mrfix = Path.Combine(App.Home, "MrFix");
+			Directory.CreateDirectory(mrfix);
+			foreach (string old in Directory.GetFiles(mrfix, "mf*.reg"))
+				File.Delete(old);
+			App.Click(App.Field<PictureBox>(typeof(UIRegCleaner), "m_BtnSyteRen"));
+			Assert.Equal("Do you want to backup before fix the problems?", App.Answer("Yes"));
+			while (!App.Answer("OK").StartsWith("Removed problems successfully!")) { }
+			App.Until(() => App.Form.Enabled);
+			string backupFile = Directory.GetFiles(mrfix, "mf*.reg")[0];
+			string backup = File.ReadAllText(backupFile);
+			File.Delete(backupFile);
+			Assert.Contains("\"BadOnce\"=", backup);
+			Assert.DoesNotContain("BadRun", backup);
+			Assert.Equal(new[] { "BadRun", "GoodRun" }, Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run").GetValueNames().OrderBy(n => n));
+
+			Assert.Equal(new[] { new[] { "Startup locations", "BadRun", cv + "run" } }, ScanNow("m_cbxExplorer"));
 			App.Click(App.Field<PictureBox>(typeof(UIRegCleaner), "m_BtnSyteRen"));
 			Assert.Equal("Do you want to backup before fix the problems?", App.Answer("No"));
 			while (!App.Answer("OK").StartsWith("Removed problems successfully!")) { }

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -92,6 +93,9 @@ namespace syteren.Tests
 			return File.ReadAllText(file);
 		}
 
+		private const string Quux = "\"C:\\Program Files\\Quux\\quuxagent.exe\" --bg";
+		private const string Escaped = "\"\\\"C:\\\\Program Files\\\\Quux\\\\quuxagent.exe\\\" --bg\"";
+
 		[Fact]
 		public void BackupWritesTheRemovedEntriesAndRestorePutsThemBack()
 		{
@@ -99,7 +103,7 @@ namespace syteren.Tests
 			key.SetValue("path", @"C:\x\y.exe");
 			key.CreateSubKey("Child").SetValue("n", 7);
 			RegistryKey values = Registry.CurrentUser.CreateSubKey(@"Software\BackupTest\Values");
-			values.SetValue("text", @"C:\a\b.dll");
+			values.SetValue("text", Quux);
 			values.SetValue("number", 10);
 			values.SetValue("stay", "1");
 			MyCollection col = new MyCollection();
@@ -121,7 +125,7 @@ namespace syteren.Tests
 			string text = File.ReadAllText(backups[backups.Length - 1]);
 			Assert.StartsWith("Windows Registry Editor Version 5.00", text);
 			Assert.Contains(@"[hkey_current_user\software\backuptest\gone\child]", text.ToLowerInvariant());
-			Assert.Contains("\"text\"=\"C:\\a\\b.dll\"", text);
+			Assert.Contains("\"text\"=" + Escaped, text);
 			Assert.Contains("\"number\"=dword:0000000a", text);
 			values.Flush();
 
@@ -136,11 +140,25 @@ namespace syteren.Tests
 			App.Click(App.Field<PictureBox>(typeof(UIBackup), "m_btnRetore", App.Field<UIBackup>(typeof(Form1), "m_backup", App.Form)));
 			Assert.Equal("Restored successfully!", App.Answer("OK"));
 
-			string now = Export(@"HKEY_CURRENT_USER\Software\BackupTest").ToLowerInvariant();
-			Assert.Contains("\"path\"=\"c:\\\\x\\\\y.exe\"", now);
+			string now = Export(@"HKEY_CURRENT_USER\Software\BackupTest");
+			Assert.Contains("\"path\"=\"C:\\\\x\\\\y.exe\"", now);
 			Assert.Contains("\"n\"=dword:00000007", now);
-			Assert.Contains("\"text\"=\"c:\\\\a\\\\b.dll\"", now);
+			Assert.Contains("\"text\"=" + Escaped + "\r\n", now);
 			Assert.Contains("\"number\"=dword:0000000a", now);
+		}
+
+		[Fact]
+		public void RestoreListSortsSizeByNumberAndDateByDate()
+		{
+			ListViewColumnSorter sorter = new ListViewColumnSorter();
+			ListViewItem[] rows = new[] { new[] { "b.reg", "1495", new DateTime(2026, 1, 5).ToString() }, new[] { "c.reg", "2078", new DateTime(2026, 12, 13).ToString() }, new[] { "a.reg", "437", new DateTime(2024, 12, 1).ToString() } }.Select(r => new ListViewItem(r)).ToArray();
+			sorter.Order = SortOrder.Ascending;
+			foreach (int column in new[] { 0, 1, 2 })
+			{
+				sorter.SortColumn = column;
+				Array.Sort(rows, sorter);
+				Assert.Equal(new[] { "a.reg", "b.reg", "c.reg" }, rows.Select(i => i.Text));
+			}
 		}
 	}
 }

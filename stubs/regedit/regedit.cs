@@ -189,8 +189,7 @@ class RegEdit
 
 	/// <summary>
 	/// Reads a quoted string starting after its opening quote at pos, undoing \\ and \"; any other
-	/// backslash stays, as the program's own backup lines leave them unescaped. pos ends after the
-	/// closing quote.
+	/// backslash stays. pos ends after the closing quote.
 	/// </summary>
 	static string Unquote(string s, ref int pos)
 	{
