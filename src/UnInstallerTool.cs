@@ -189,7 +189,7 @@ namespace syteren
 			}
 			foreach (ShortcutDetails slink in links)
 			{
-				if (slink.Error || !slink.Target.ToLower().EndsWith(".exe") || Installed(slink.Target))
+				if (slink.Error || !slink.Target.ToLower().EndsWith(".exe") || Installed(slink))
 					continue;
 				InstallApplication app = new InstallApplication();
 				app.AppName = slink.Name;
@@ -200,17 +200,17 @@ namespace syteren
 		}
 
 		/// <summary>
-		/// True when a listed program's InstallLocation holds the file, or a listed program
-		/// already has this name.
+		/// True when a listed program's InstallLocation holds the shortcut's target, or a listed
+		/// program already has the target's or the shortcut's name.
 		/// </summary>
-		private static bool Installed(string target)
+		private static bool Installed(ShortcutDetails slink)
 		{
 			foreach (InstallApplication app in (ArrayList)m_Apps.Clone())
 			{
 				string location = app.InstallLocation;
-				if (!string.IsNullOrEmpty(location) && target.StartsWith(location.TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase))
+				if (!string.IsNullOrEmpty(location) && slink.Target.StartsWith(location.TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase))
 					return true;
-				if (string.Equals(app.AppName, Path.GetFileNameWithoutExtension(target), StringComparison.OrdinalIgnoreCase))
+				if (string.Equals(app.AppName, Path.GetFileNameWithoutExtension(slink.Target), StringComparison.OrdinalIgnoreCase) || string.Equals(app.AppName, slink.Name, StringComparison.OrdinalIgnoreCase))
 					return true;
 			}
 			return false;

@@ -18,8 +18,8 @@ namespace syteren
 		private delegate void Done();
 
 		/// <summary>
-		/// Static, so it is shared by every instance of this form. Matched keys are added while
-		/// still open.
+		/// Static, so it is shared by every instance of this form; each search starts it empty.
+		/// Matched keys are added while still open.
 		/// </summary>
 		private static ArrayList UnNormalUninstallList = new ArrayList();
 
@@ -182,12 +182,20 @@ namespace syteren
 
 		private void searchingRegKeys(string justAppName)
 		{
-			this.RetrieveRegKeys(Registry.LocalMachine, "Software", justAppName);
-			// Two levels below CurrentVersion covers entries such as
-			// CurrentVersion\Uninstall\<product>.
-			this.RetrieveRegKeys(Registry.LocalMachine, "SOFTWARE\\Microsoft\\Windows\\CurrentVersion", justAppName);
-			// Invoke blocks the worker until DoneUninstall has re-enabled Next on the UI thread.
-			this.m_ListVew.Invoke(new Done(DoneUninstall));
+			// Cancel closes the window during the search; the next Invoke then throws, which ends
+			// the search.
+			try
+			{
+				this.RetrieveRegKeys(Registry.LocalMachine, "Software", justAppName);
+				// Two levels below CurrentVersion covers entries such as
+				// CurrentVersion\Uninstall\<product>.
+				this.RetrieveRegKeys(Registry.LocalMachine, "SOFTWARE\\Microsoft\\Windows\\CurrentVersion", justAppName);
+				// Invoke blocks the worker until DoneUninstall has re-enabled Next on the UI thread.
+				this.m_ListVew.Invoke(new Done(DoneUninstall));
+			}
+			catch (InvalidOperationException)
+			{
+			}
 		}
 
 
@@ -346,20 +354,32 @@ namespace syteren
 
 		private void button2_Click(object sender, EventArgs e)
 		{
-			// stage only moves from 0 to 1, so the search starts at most once per form and later
-			// presses do nothing.
+			// The first press searches, the second removes what the search found and shows the last
+			// panel; later presses do nothing.
 			switch (this.stage)
 			{
 			case 0:
 				this.m_pnl2.Visible = true;
 				this.m_pnl1.Visible = false;
 				this.button2.Enabled = false;
+				UnNormalUninstaller.UnNormalUninstallList.Clear();
 				// UnInstall runs on a worker thread, so every control update from the search goes
 				// through Invoke. Next stays disabled until DoneUninstall runs at the end.
 				new Thread(new ThreadStart(this.UnInstall)).Start();
 				this.stage++;
 				break;
 			case 1:
+				// Each found key goes with its subkeys.
+				foreach (RegistryKey key in UnNormalUninstaller.UnNormalUninstallList)
+				{
+					RegError err = new RegError();
+					err.hKey = key;
+					err.errtype = "key";
+					RegistryTransaction.deleteReg(err);
+				}
+				this.m_pnl2.Visible = false;
+				this.m_pnl3.Visible = true;
+				this.stage++;
 				break;
 			default:
 				return;
@@ -368,6 +388,7 @@ namespace syteren
 
 		private void button3_Click(object sender, EventArgs e)
 		{
+			this.Close();
 		}
 
 		protected override void Dispose(bool disposing)

@@ -94,7 +94,7 @@ namespace syteren.Tests
 			App.Click(App.Field<PictureBox>(typeof(UIRegCleaner), "m_BtnSyteRen"));
 			Assert.Equal("Do you want to backup before fix the problems?", App.Answer("Yes"));
 			while (!App.Answer("OK").StartsWith("Removed problems successfully!")) { }
-			App.Until(() => App.Form.Enabled);
+			App.Until(() => App.Form.Enabled && UIRegCleaner.m_pnlScan.Visible);
 			string backupFile = Directory.GetFiles(mrfix, "mf*.reg")[0];
 			string backup = File.ReadAllText(backupFile);
 			File.Delete(backupFile);
@@ -106,7 +106,7 @@ namespace syteren.Tests
 			App.Click(App.Field<PictureBox>(typeof(UIRegCleaner), "m_BtnSyteRen"));
 			Assert.Equal("Do you want to backup before fix the problems?", App.Answer("No"));
 			while (!App.Answer("OK").StartsWith("Removed problems successfully!")) { }
-			App.Until(() => App.Form.Enabled);
+			App.Until(() => App.Form.Enabled && UIRegCleaner.m_pnlScan.Visible);
 
 			Assert.Null(Registry.ClassesRoot.OpenSubKey(@"CLSID\{00000000-0000-0000-0000-000000000BAD}"));
 			Assert.NotNull(Registry.ClassesRoot.OpenSubKey(@"CLSID\{00000000-0000-0000-0000-00000000600D}"));

@@ -51,6 +51,13 @@ namespace syteren.Tests
 			File.WriteAllText(exe, "");
 			App.Shortcut(Path.Combine(Environment.GetEnvironmentVariable("ALLUSERSPROFILE"), "Start Menu", "Programs", "Left", "LeftApp.lnk"), exe, Programs + "\\LeftApp");
 			Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LeftSoft\LeftApp").SetValue("Version", "1");
+			Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LeftSoft\Keep").SetValue("Version", "1");
+			// An installed program with a shortcut of its own name to a file of another name.
+			string viewer = Path.Combine(Programs, "BetaViewer", "betaview.exe");
+			Directory.CreateDirectory(Path.GetDirectoryName(viewer));
+			File.WriteAllText(viewer, "");
+			Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\BetaViewer").SetValue("DisplayName", "Beta Viewer");
+			App.Shortcut(Path.Combine(Environment.GetEnvironmentVariable("ALLUSERSPROFILE"), "Start Menu", "Programs", "Left", "Beta Viewer.lnk"), viewer, Programs + "\\BetaViewer");
 
 			App.Ui(() => App.Form.m_btnTools.PerformClick());
 			ListView list = UnInstallerTool.m_ListVew;
@@ -60,6 +67,8 @@ namespace syteren.Tests
 				UnInstallerTool.StartMenuThread();
 			}
 			App.Until(() => Find(list, "Test Uninst") != null && Find(list, "LeftApp") != null);
+			UnInstallerTool.StartMenuThread();
+			Assert.Single(App.Rows(list).FindAll(r => r[0] == "Beta Viewer"));
 
 			Select(list, "Test Uninst");
 			App.Click(App.Field<Button>(typeof(UnInstallerTool), "m_btnUninstall"));
@@ -81,7 +90,14 @@ namespace syteren.Tests
 			ListView found = App.Field<ListView>(typeof(UnNormalUninstaller), "m_ListVew", un);
 			App.Until(() => App.Ui(() => App.Field<Button>(typeof(UnNormalUninstaller), "button2", un).Enabled));
 			Assert.Contains(@"hkey_local_machine\software\leftsoft\leftapp", App.Rows(found).ConvertAll(r => r[0].ToLowerInvariant()));
-			App.Ui(() => un.Close());
+
+			// Next removes what the search found, Cancel closes the window.
+			App.Ui(() => App.Field<Button>(typeof(UnNormalUninstaller), "button2", un).PerformClick());
+			Assert.Null(Registry.LocalMachine.OpenSubKey(@"SOFTWARE\LeftSoft\LeftApp"));
+			Assert.NotNull(Registry.LocalMachine.OpenSubKey(@"SOFTWARE\LeftSoft\Keep"));
+			Assert.True(App.Ui(() => App.Field<Panel>(typeof(UnNormalUninstaller), "m_pnl3", un).Visible));
+			App.Ui(() => App.Field<Button>(typeof(UnNormalUninstaller), "button3", un).PerformClick());
+			App.Until(() => !un.Visible);
 		}
 
 		[Fact]
