@@ -342,8 +342,8 @@ namespace syteren
 		
 		private static void ExportValueString(RegistryKey rKey, string valueName, string value)
 		{
-			// .reg syntax escapes backslashes in value names, so a\b becomes a\\b, and in string
-			// data also quotes, so "a" becomes \"a\".
+			// .reg syntax escapes backslashes in value names, so a\b becomes a\\b, and backslashes
+			// and quotes in string data, so "a\b" becomes \"a\\b\".
 			string newValueName = valueName.Replace(@"\", @"\\");
 			string newValue = value.Replace(@"\", @"\\").Replace("\"", "\\\"");
 			FileAppend(strNewFile, "");
