@@ -138,14 +138,15 @@ namespace syteren
 			
 			IntPtr hNewKey = IntPtr.Zero;
 			int ret = RegCreateKey( hKey, newkey, out hNewKey);
+			RegCloseKey(hNewKey);
 			RegCloseKey(hKey);
 			return ret;
 		}
 		
 		/// <summary>
 		/// Arguments are key, then data, then value name. The data is written as REG_SZ with a byte
-		/// count of value.Length * NativeBytesPerCharacter; for example, "abc" with 2-byte chars
-		/// gives 6.
+		/// count of (value.Length + 1) * NativeBytesPerCharacter, the terminating null included; for
+		/// example, "abc" with 2-byte chars gives 8.
 		/// </summary>
 		public static int RegSetValue(string key, string value, string valueName)
 		{
@@ -164,7 +165,7 @@ namespace syteren
 			}
 			
 			IntPtr hNewKey = IntPtr.Zero;
-			int ret = RegSetValueEx( hKey, valueName, IntPtr.Zero, RegistryValueKind.String, value, value.Length  *  NativeBytesPerCharacter );
+			int ret = RegSetValueEx( hKey, valueName, IntPtr.Zero, RegistryValueKind.String, value, (value.Length + 1)  *  NativeBytesPerCharacter );
 			RegCloseKey(hKey);
 			return ret;
 		}
@@ -245,9 +246,8 @@ namespace syteren
 			int hour = dt.Hour;
 			int min = dt.Minute;
 			int second = dt.Second;
-			// Parts are not zero-padded, so 1:23:04 and 12:03:04 both give "1234". Names can
-			// repeat, and File.Create then overwrites the earlier file.
-			string strH = hour.ToString() + min.ToString() + second.ToString(); 
+			// Parts are zero-padded, so 1:23:04 gives "012304" and 12:03:04 gives "120304".
+			string strH = hour.ToString("00") + min.ToString("00") + second.ToString("00"); 
 			string strD = System.DateTime.Now.ToShortDateString();
 			// ToShortDateString follows the current culture; only "/" separators are removed.
 			strD = strD.Replace("/","");

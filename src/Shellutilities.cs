@@ -13,6 +13,7 @@ namespace syteren
             // is stored as "My Computer\HKEY_CURRENT_USER\Software".
             RegistryKey MyReg = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Applets\Regedit");
             MyReg.SetValue("LastKey", "My Computer\\" + key);
+            MyReg.Close();
         }
 
     }

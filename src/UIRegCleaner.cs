@@ -718,7 +718,7 @@ namespace syteren
 
 			m_lblReg = new Label();
 			m_lblReg.Location = new Point(70, 20);
-			m_lblReg.Font = new Font("Times New Romen", 10, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+			m_lblReg.Font = new Font("Times New Roman", 10, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
 			m_lblReg.Size = new Size(35, 13);
 			m_lblReg.BackColor = Color.Transparent;
 			m_lblReg.Text = "Scan Registry";

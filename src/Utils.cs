@@ -592,14 +592,14 @@ namespace syteren
 
             //remove rundll
             if (path.ToLower().StartsWith("rundll32.exe"))
-                    path = path.Remove(0, 13);
+                    path = path.Remove(0, Math.Min(13, path.Length));
             else if (path.ToLower().StartsWith("rundll32"))
-                    path = path.Remove(0, 9);
+                    path = path.Remove(0, Math.Min(9, path.Length));
             // The prefix checks above also remove the one separator after the prefix:
             // "rundll32.exe shell32.dll,Control_RunDLL" becomes "shell32.dll,Control_RunDLL".
             string RundllStr = Environment.ExpandEnvironmentVariables(@"%SystemRoot%\system32\rundll32.exe");   
             if (path.StartsWith(RundllStr))
-                    path = path.Remove(0, 33);
+                    path = path.Remove(0, Math.Min(RundllStr.Length + 1, path.Length));
 
             //find offset of filename
              if ((index = path.LastIndexOf(Path.DirectorySeparatorChar)) >= 0)
@@ -674,7 +674,7 @@ namespace syteren
             int index = path.IndexOf('.');
             for (; index >= 0; index = path.IndexOf('.', index + 1))
             {
-                filetype = path.Substring(index + 1, 3);
+                filetype = path.Substring(index + 1, Math.Min(3, path.Length - index - 1));
                 if (filetype.Contains("exe") || filetype.Contains("dll"))
                     break;
             }

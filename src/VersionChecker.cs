@@ -20,10 +20,11 @@ namespace syteren
         /// </summary>
         public static void XmlParser() 
         {
+            XmlTextReader reader = null;
             try
             {
                 string xmlUrl = @"http://updates.example/app_version.xml";
-                XmlTextReader reader = new XmlTextReader(xmlUrl);
+                reader = new XmlTextReader(xmlUrl);
                 // A null resolver stops external DTDs and entities from being fetched.
                 reader.XmlResolver = null;
                 reader.MoveToContent();
@@ -58,10 +59,14 @@ namespace syteren
                         }
                     }
                 }
-                reader.Close();
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                if (reader != null)
+                    reader.Close();
             }
         }
 

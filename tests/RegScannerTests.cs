@@ -71,6 +71,7 @@ namespace syteren.Tests
 				Row("Help Files locations", "missing.chm", @"HKEY_LOCAL_MACHINE\software\microsoft\windows\html help"),
 				Row("Startup locations", "BadRun", cv + "run"),
 				Row("Startup locations", "BadOnce", @"HKEY_CURRENT_USER\software\microsoft\windows\currentversion\runonce"),
+				Row("Startup locations", "BadShort", @"HKEY_CURRENT_USER\software\microsoft\windows\currentversion\runonce"),
 				Row("MUI Files", Scan("missing.exe"), @"HKEY_CURRENT_USER\software\microsoft\windows\shellnoroam\muicache"),
 			};
 			foreach (string[] row in rows)

@@ -123,6 +123,8 @@ namespace syteren.Tests
 			Assert.Equal(new[] { "stay" }, values.GetValueNames());
 			string[] backups = Directory.GetFiles(Path.Combine(App.Home, "MrFix"), "mf*.reg");
 			string text = File.ReadAllText(backups[backups.Length - 1]);
+			// Hours, minutes and seconds take two digits each, so no two times give one name.
+			Assert.Matches(@"^mf\d{6}" + DateTime.Now.ToShortDateString().Replace("/", "") + @"\.reg$", Path.GetFileName(backups[backups.Length - 1]));
 			Assert.StartsWith("Windows Registry Editor Version 5.00", text);
 			Assert.Contains(@"[hkey_current_user\software\backuptest\gone\child]", text.ToLowerInvariant());
 			Assert.Contains("\"text\"=" + Escaped, text);
