@@ -22,4 +22,9 @@ mkdir -p "$HOME" "$MONO_REGISTRY_PATH"
 . "$top/scripts/stubs.sh"
 sed "s|%ROOT%|$tmp/root|g" "$top/tests/registry.reg" > "$tmp/registry.reg"
 mono "$bin/regedit-tool.exe" /I /S "$tmp/registry.reg"
-xvfb-run -a dotnet test "$top/tests/syteren.Tests.csproj" --no-build "$@"
+# Root reads every folder; without that right the tests can make one that the cleaner can't read.
+drop=""
+if [ "$(id -u)" = 0 ] && setpriv --bounding-set -dac_override,-dac_read_search true 2>/dev/null; then
+  drop="setpriv --bounding-set -dac_override,-dac_read_search"
+fi
+xvfb-run -a $drop dotnet test "$top/tests/syteren.Tests.csproj" --no-build "$@"

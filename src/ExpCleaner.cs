@@ -36,6 +36,7 @@ namespace syteren
                 {
                     rk.DeleteValue(s);
                 }
+                rk.Close();
             }
             catch
             {
@@ -72,6 +73,7 @@ namespace syteren
                 {
                     rk.DeleteValue(s);
                 }
+                rk.Close();
             }
             catch
             {
@@ -109,6 +111,7 @@ namespace syteren
                 {
                     rk.DeleteValue(s);
                 }
+                rk.Close();
             }
             catch
             {
@@ -134,6 +137,7 @@ namespace syteren
                         string str = _rk.ToString() + "\\" + _s;
                         count++;
                     }
+                    _rk.Close();
                 }
                 rk.Close();
             }
@@ -154,6 +158,7 @@ namespace syteren
                 {
                     rk.DeleteSubKey(s);
                 }
+                rk.Close();
             }
             catch
             {
@@ -189,6 +194,7 @@ namespace syteren
                  {
                      rk.DeleteValue(s);
                  }
+                 rk.Close();
              }
              catch
              {

@@ -109,7 +109,7 @@ namespace syteren
 							try
 							{
 								cn.Open();
-								SQLiteDataReader dr = selCommand.ExecuteReader();
+								using (SQLiteDataReader dr = selCommand.ExecuteReader())
 								while (dr.Read())
 								{
 									count++;
@@ -196,7 +196,7 @@ namespace syteren
 						try
 						{
 							cn.Open();
-							SQLiteDataReader dr = selCommand.ExecuteReader();
+							using (SQLiteDataReader dr = selCommand.ExecuteReader())
 							while (dr.Read())
 							{
 								count++;
@@ -272,7 +272,7 @@ namespace syteren
 						try
 						{
 							cn.Open();
-							SQLiteDataReader dr = selCommand.ExecuteReader();
+							using (SQLiteDataReader dr = selCommand.ExecuteReader())
 							while (dr.Read())
 							{
 								count++;
@@ -329,7 +329,7 @@ namespace syteren
 
 		/// <summary>
 		/// Deletes the files at this level, then each subfolder with everything in it; the folder
-		/// itself stays. One try covers all, so the first failure leaves the rest in place.
+		/// itself stays. A file or subfolder that can't be deleted is left and the rest go.
 		/// </summary>
 		private static void ClearFolder(System.IO.DirectoryInfo diPath)
 		{
@@ -338,7 +338,13 @@ namespace syteren
 			{
 				foreach (FileInfo fi in diPath.GetFiles())
 				{
-					fi.Delete();
+					try
+					{
+						fi.Delete();
+					}
+					catch
+					{
+					}
 				}
 
 				DirectoryInfo[] rgDir = diPath.GetDirectories();
@@ -346,7 +352,13 @@ namespace syteren
 
 				foreach (DirectoryInfo di in rgDir)
 				{
-					System.IO.Directory.Delete(di.FullName, true);
+					try
+					{
+						System.IO.Directory.Delete(di.FullName, true);
+					}
+					catch
+					{
+					}
 				}
 			}
 			catch

@@ -56,7 +56,7 @@ namespace syteren
 			try
 			{
 				diPath = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache));
-				rgFiles = diPath.GetFiles("*.*", SearchOption.AllDirectories);
+				rgFiles = Utils.GetFiles(diPath, "*.*").ToArray();
 
 				foreach (FileInfo fi in rgFiles)
 				{
@@ -96,7 +96,7 @@ namespace syteren
 			try
 			{
 				diPath = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.History));
-				rgFiles = diPath.GetFiles("*.*", SearchOption.AllDirectories);
+				rgFiles = Utils.GetFiles(diPath, "*.*").ToArray();
 
 				foreach (FileInfo fi in rgFiles)
 				{
@@ -213,6 +213,7 @@ namespace syteren
 				{
 					regkey.DeleteValue(temp1);
 				}
+				regkey.Close();
 			}
 			catch
 			{
@@ -264,8 +265,16 @@ namespace syteren
 		{
 			readCacheIndexDat(CacheIndexDat, "Internet Explorer", "index.dat(cache)", 1);
 			// The cookie index is read from a copy in the temp folder, overwritten on each scan,
-			// not in place; the copy is removed when the form closes.
-			File.Copy(CookieIndexDat, CookieIndexDatCopy, true);
+			// not in place; the copy is removed when the form closes. With no readable index there
+			// is no copy, and the row counts 0.
+			try
+			{
+				File.Copy(CookieIndexDat, CookieIndexDatCopy, true);
+			}
+			catch
+			{
+				File.Delete(CookieIndexDatCopy);
+			}
 			readCookiesIndexDat(CookieIndexDatCopy, "Internet Explorer", "index.dat(cookies)", 2);
 			UIcleaner.m_tvSys1.Invoke(new UpdateProgressbar(UIcleaner.UpdateProgressbar));
 		}
@@ -359,7 +368,7 @@ namespace syteren
 						int protocol = cleansed.IndexOf(":");
 						if (protocol > 0)
 						{
-							int domain = cleansed.IndexOf("/", protocol + 3);
+							int domain = cleansed.IndexOf("/", Math.Min(protocol + 3, cleansed.Length));
 							if (domain >= 0)
 							{
 								string domainname = cleansed.Substring(0, domain);
@@ -483,7 +492,7 @@ namespace syteren
 			long size = 0;
 
 			DirectoryInfo diPath = new DirectoryInfo(CookiesDir);
-			FileInfo[] rgFiles = diPath.GetFiles("*.*", SearchOption.AllDirectories);
+			FileInfo[] rgFiles = Utils.GetFiles(diPath, "*.*").ToArray();
 
 			foreach (FileInfo fi in rgFiles)
 			{

@@ -22,7 +22,7 @@ namespace syteren
                 string wdir = Path.Combine(Environment.GetEnvironmentVariable("USERPROFILE"), "Local Settings\\Application Data\\Apple Computer\\QuickTime\\downloads");
                 DirectoryInfo di = new DirectoryInfo(wdir);
                 // A missing folder throws here and counts 0.
-                foreach (FileInfo fi in di.GetFiles("*.*", SearchOption.AllDirectories))
+                foreach (FileInfo fi in Utils.GetFiles(di, "*.*"))
                 {
                     count++;
                     size += fi.Length;
@@ -42,9 +42,15 @@ namespace syteren
             DirectoryInfo di = new DirectoryInfo(wdir);
             try
             {
-                foreach (FileInfo fi in di.GetFiles("*.*", SearchOption.AllDirectories))
+                foreach (FileInfo fi in Utils.GetFiles(di, "*.*"))
                 {
-                    fi.Delete();
+                    try
+                    {
+                        fi.Delete();
+                    }
+                    catch
+                    {
+                    }
                 }
             }
             catch

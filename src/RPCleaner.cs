@@ -64,7 +64,13 @@ namespace syteren
 
 				foreach (FileInfo fi in rgiFiles)
 				{
-					fi.Delete();
+					try
+					{
+						fi.Delete();
+					}
+					catch
+					{
+					}
 				}
 			}
 			catch

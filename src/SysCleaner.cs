@@ -56,7 +56,7 @@ namespace syteren
             DirectoryInfo td = new DirectoryInfo(temp);
             try
             {
-                foreach (FileInfo fi in td.GetFiles("*.*", SearchOption.AllDirectories))
+                foreach (FileInfo fi in Utils.GetFiles(td, "*.*"))
                 {     
                     if (!Utils.FileIsLocked(fi.FullName))
                     {
@@ -89,7 +89,7 @@ namespace syteren
             DirectoryInfo td = new DirectoryInfo(wdir);
             try
             {
-                foreach (FileInfo fi in td.GetFiles("*.*", SearchOption.AllDirectories))
+                foreach (FileInfo fi in Utils.GetFiles(td, "*.*"))
                 {
 
                     if (!Utils.FileIsLocked(fi.FullName))
@@ -123,7 +123,7 @@ namespace syteren
             DirectoryInfo rd = new DirectoryInfo(redir);
             try
             {
-                foreach (FileInfo fi in rd.GetFiles("*.*", SearchOption.AllDirectories))
+                foreach (FileInfo fi in Utils.GetFiles(rd, "*.*"))
                 {
                     if (!Utils.FileIsLocked(fi.FullName))
                     {
@@ -154,7 +154,7 @@ namespace syteren
             DirectoryInfo di = new DirectoryInfo(dir);
             try
             {
-                foreach (FileInfo fi in di.GetFiles("*.log", SearchOption.AllDirectories))
+                foreach (FileInfo fi in Utils.GetFiles(di, "*.log"))
                 {
                     if (!Utils.FileIsLocked(fi.FullName))
                     { 
@@ -175,7 +175,7 @@ namespace syteren
             DirectoryInfo td = new DirectoryInfo(dir);
             try
             {
-                foreach (FileInfo fi in td.GetFiles("*.log", SearchOption.AllDirectories))
+                foreach (FileInfo fi in Utils.GetFiles(td, "*.log"))
                 {
                     if (Utils.FileIsLocked(fi.FullName))
                         Utils.MarkFileToDeleteOnReboot(fi.FullName);

@@ -671,6 +671,11 @@ namespace syteren
 			m_cleanList.Clear();
 			//get the check node firstly and generate the informations
 			generateCheckedNodes();
+			// With no category checked no reader reports, so the finish state is shown here.
+			if(m_scanCount == 0){
+				m_progressbar.Maximum = m_scanCount = 1;
+				UpdateProgressbar();
+			}
 			// Scanning runs on a pool thread so the form stays responsive while readers are joined
 			// one by one.
 			ThreadPool.QueueUserWorkItem (StartScanning);	
@@ -1238,9 +1243,9 @@ namespace syteren
 			}
 			//tree 2
 			m_tvApp2.Nodes.Clear();
-			// Index 5 is the music icon, so the parent takes 5. The children count on from 6, and
-			// the index only advances for players that are actually added. For example, without
-			// QuickTime, RealPlayer takes index 7, which is the QuickTime icon.
+			// Index 5 is the music icon, so the parent takes 5 and Media Player 6. Each other
+			// player has its own icon whether or not the ones before it are added: QuickTime 7,
+			// RealPlayer 8, Flash Player 9.
 			imgIndex = 5;
 			ThreeStateTreeNode pMedia = new ThreeStateTreeNode("Multimedia players");
 			m_tvApp2.Nodes.Add(pMedia);
@@ -1248,13 +1253,13 @@ namespace syteren
 			pMedia.ImageIndex = imgIndex ++;
 			childNodes(pMedia, "Window media player", imgIndex ++);
 			if (QTCleaner.checkInstall()){
-				childNodes(pMedia, "QuickTime Player", imgIndex ++);
+				childNodes(pMedia, "QuickTime Player", 7);
 			}
 			if( RPCleaner.checkInstall()){
-				childNodes(pMedia, "RealPlayer", imgIndex ++);
+				childNodes(pMedia, "RealPlayer", 8);
 			}
 			if( FPCleaner.checkInstall()){
-				childNodes(pMedia, "Flash Player", imgIndex ++);
+				childNodes(pMedia, "Flash Player", 9);
 			}
 			if(ChatCleaner.checkInstallSkype()){
 				ThreeStateTreeNode pChat = new ThreeStateTreeNode("Internet and chat");

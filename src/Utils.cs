@@ -492,6 +492,26 @@ namespace syteren
         }
 
         /// <summary>
+        /// The files below dir whose names match pattern. A subfolder that can't be read is left
+        /// out and the rest are listed; a dir that is missing or can't be read throws.
+        /// </summary>
+        public static List<FileInfo> GetFiles(DirectoryInfo dir, string pattern)
+        {
+            List<FileInfo> files = new List<FileInfo>(dir.GetFiles(pattern));
+            foreach (DirectoryInfo sub in dir.GetDirectories())
+            {
+                try
+                {
+                    files.AddRange(GetFiles(sub, pattern));
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
+            }
+            return files;
+        }
+
+        /// <summary>
         /// Counts the files below dir whose names match pattern and adds their lengths to size. A
         /// missing or unreadable folder counts 0.
         /// </summary>
@@ -500,7 +520,7 @@ namespace syteren
             int count = 0;
             try
             {
-                foreach (FileInfo fi in new DirectoryInfo(dir).GetFiles(pattern, SearchOption.AllDirectories))
+                foreach (FileInfo fi in GetFiles(new DirectoryInfo(dir), pattern))
                 {
                     count++;
                     size += fi.Length;
@@ -519,7 +539,7 @@ namespace syteren
         {
             try
             {
-                foreach (FileInfo fi in new DirectoryInfo(dir).GetFiles(pattern, SearchOption.AllDirectories))
+                foreach (FileInfo fi in GetFiles(new DirectoryInfo(dir), pattern))
                 {
                     File.SetAttributes(fi.FullName, FileAttributes.Normal);
                     fi.Delete();

@@ -1,6 +1,8 @@
 using System;
 using System.Data.SQLite;
+using System.Diagnostics;
 using System.IO;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
 
@@ -58,6 +60,10 @@ namespace syteren.Tests
 
 			Cleaner.Clean();
 			Assert.Empty(Directory.GetFiles(dir));
+
+			// Nothing ticked: the scan still ends, with nothing to clean and Back to leave by.
+			Assert.Empty(Cleaner.Scan("m_tvSys1", "System"));
+			App.Until(() => App.Field<PictureBox>(typeof(UIcleaner), "m_btnBack").Visible);
 		}
 
 		[Fact]
@@ -66,6 +72,10 @@ namespace syteren.Tests
 			string root = Environment.GetEnvironmentVariable("SystemRoot");
 			App.Files(Path.Combine(root, "Temp"), 2, 10);
 			App.Files(Path.Combine(root, "Logs"), 2, 512, ".log");
+			// A folder that can't be read, as Windows always has, is passed over.
+			string locked = Path.Combine(root, "Temp", "Protected");
+			Directory.CreateDirectory(locked);
+			Process.Start("chmod", "0 \"" + locked + "\"").WaitForExit();
 
 			var rows = Cleaner.Scan("m_tvSys1", "System", "Window Temp Files", "Window Log Files");
 			Assert.Equal(new[] { "Window Temp Files", "2 files", "20 Bytes" }, Cleaner.Row(rows, "Window Temp Files"));
@@ -74,6 +84,7 @@ namespace syteren.Tests
 			Cleaner.Clean();
 			Assert.Empty(Directory.GetFiles(Path.Combine(root, "Temp")));
 			Assert.Empty(Directory.GetFiles(Path.Combine(root, "Logs")));
+			Process.Start("chmod", "755 \"" + locked + "\"").WaitForExit();
 		}
 
 		[Fact]
@@ -125,6 +136,10 @@ namespace syteren.Tests
 
 			Cleaner.Clean();
 			Assert.Equal(0, Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Internet Explorer\TypedURLs").ValueCount);
+
+			// No index.dat can be found here: the scan ends with none counted.
+			rows = Cleaner.Scan("m_tvApp1", "Internet Explorer", "Index.dat");
+			Assert.Equal("0 files", Cleaner.Row(rows, "Cookies Index.dat files")[1]);
 		}
 
 		[Fact]
@@ -195,15 +210,18 @@ namespace syteren.Tests
 			string profile = Environment.GetEnvironmentVariable("USERPROFILE");
 			Values(@"Software\Microsoft\MediaPlayer\Player\RecentFileList", 2);
 			Values(@"Software\Microsoft\MediaPlayer\Player\RecentURLList", 1);
-			string quicktime = Path.Combine(profile, "Local Settings", "Application Data", "Apple Computer", "QuickTime", "downloads");
-			App.Files(quicktime, 2, 100);
 			string real = Path.Combine(App.AppData, "Real", "RealPlayer");
 			Directory.CreateDirectory(real);
 			File.WriteAllBytes(Path.Combine(real, "cookies.txt"), new byte[50]);
+			// Without QuickTime, RealPlayer keeps its own icon.
+			Cleaner.Rebuild();
+			Assert.Equal(8, App.Ui(() => Cleaner.Tree("m_tvApp2").Nodes[0].Nodes[1].ImageIndex));
 			string flash = Path.Combine(App.AppData, "Macromedia", "Flash Player");
 			App.Files(Path.Combine(flash, "#SharedObjects", "X1", "site"), 2, 100, ".sol");
 			App.Files(Path.Combine(flash, "macromedia.com", "support", "flashplayer", "sys"), 1, 100, ".sol");
 			File.WriteAllBytes(Path.Combine(flash, "#SharedObjects", "keep.txt"), new byte[1]);
+			string quicktime = Path.Combine(profile, "Local Settings", "Application Data", "Apple Computer", "QuickTime", "downloads");
+			App.Files(quicktime, 2, 100);
 
 			var rows = Cleaner.Scan("m_tvApp2", "Multimedia players", "Window media player", "QuickTime Player", "RealPlayer", "Flash Player");
 			Assert.Equal("3 files", Cleaner.Row(rows, "Window media player")[1]);
