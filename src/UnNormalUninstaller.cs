@@ -242,9 +242,10 @@ namespace syteren
 		}
 
 		/// <summary>
-		/// Only children and grandchildren of subkeyName are visited. A grandchild whose name
-		/// matches is added; otherwise its string values are tested. Non-string values turn into
-		/// null through the "as" cast and are skipped.
+		/// Only children and grandchildren of subkeyName are visited, and a child that is gone or
+		/// can't be read is passed over. A grandchild whose name matches is added; otherwise its
+		/// string values are tested. Non-string values turn into null through the "as" cast and
+		/// are skipped.
 		/// </summary>
 		private void RetrieveRegKeys(RegistryKey key, string subkeyName, string searchName)
 		{
@@ -253,47 +254,62 @@ namespace syteren
 			{
 				if (!string.IsNullOrEmpty(text))
 				{
-					RegistryKey registryKey2 = registryKey.OpenSubKey(text);
-					foreach (string text2 in registryKey2.GetSubKeyNames())
+					try
 					{
-						if (!string.IsNullOrEmpty(text2))
+						RegistryKey registryKey2 = registryKey.OpenSubKey(text);
+						if (registryKey2 == null)
+							continue;
+						foreach (string text2 in registryKey2.GetSubKeyNames())
 						{
-							RegistryKey registryKey3 = registryKey2.OpenSubKey(text2);
-							this.m_ListVew.Invoke(new UpdateLabelCallback(this.updateText), new object[]
+							if (!string.IsNullOrEmpty(text2))
 							{
-								registryKey3.ToString()
-							});
-							if (Utils.compare1(searchName, text2))
-							{
-								UnNormalUninstaller.UnNormalUninstallList.Add(registryKey3);
-								this.m_ListVew.Invoke(new UpdateFoundKey(this.FoundKey), new object[]
+								RegistryKey registryKey3 = registryKey2.OpenSubKey(text2);
+								if (registryKey3 == null)
+									continue;
+								this.m_ListVew.Invoke(new UpdateLabelCallback(this.updateText), new object[]
 								{
-									registryKey3
+									registryKey3.ToString()
 								});
-							}
-							else
-							{
-								string[] valueNames = registryKey3.GetValueNames();
-								foreach (string name in valueNames)
+								if (Utils.compare1(searchName, text2))
 								{
-									string text3 = registryKey3.GetValue(name) as string;
-									if (!string.IsNullOrEmpty(text3) && Utils.compare1(searchName, text3))
+									UnNormalUninstaller.UnNormalUninstallList.Add(registryKey3);
+									this.m_ListVew.Invoke(new UpdateFoundKey(this.FoundKey), new object[]
 									{
-										UnNormalUninstaller.UnNormalUninstallList.Add(registryKey3);
-										this.m_ListVew.Invoke(new UpdateFoundKey(this.FoundKey), new object[]
+										registryKey3
+									});
+								}
+								else
+								{
+									string[] valueNames = registryKey3.GetValueNames();
+									foreach (string name in valueNames)
+									{
+										string text3 = registryKey3.GetValue(name) as string;
+										if (!string.IsNullOrEmpty(text3) && Utils.compare1(searchName, text3))
 										{
-											registryKey3
-										});
-										// One matching value is enough, and break keeps the key
-										// from being listed more than once here.
-										break;
+											UnNormalUninstaller.UnNormalUninstallList.Add(registryKey3);
+											this.m_ListVew.Invoke(new UpdateFoundKey(this.FoundKey), new object[]
+											{
+												registryKey3
+											});
+											// One matching value is enough, and break keeps the key
+											// from being listed more than once here.
+											break;
+										}
 									}
 								}
 							}
 						}
+						registryKey2.Close();
+					}
+					catch (System.Security.SecurityException)
+					{
+					}
+					catch (UnauthorizedAccessException)
+					{
 					}
 				}
 			}
+			registryKey.Close();
 		}
 
 		private void ParseRecursive(RegistryKey key, string subkeyName, string searchName)
@@ -365,7 +381,10 @@ namespace syteren
 				UnNormalUninstaller.UnNormalUninstallList.Clear();
 				// UnInstall runs on a worker thread, so every control update from the search goes
 				// through Invoke. Next stays disabled until DoneUninstall runs at the end.
-				new Thread(new ThreadStart(this.UnInstall)).Start();
+				// A background thread, so a search still running never keeps the program open.
+				Thread search = new Thread(new ThreadStart(this.UnInstall));
+				search.IsBackground = true;
+				search.Start();
 				this.stage++;
 				break;
 			case 1:
@@ -376,6 +395,7 @@ namespace syteren
 					err.hKey = key;
 					err.errtype = "key";
 					RegistryTransaction.deleteReg(err);
+					key.Close();
 				}
 				this.m_pnl2.Visible = false;
 				this.m_pnl3.Visible = true;

@@ -45,6 +45,9 @@ namespace syteren
         [DllImport("user32.dll")] 
         private static extern int GetForegroundWindow();
 
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         private static void InitBmp()
         {
             Assembly thisExe = System.Reflection.Assembly.GetExecutingAssembly();
@@ -264,13 +267,12 @@ namespace syteren
             m_col.Clear();
 
             // RecursiveSearch1 only reads .lnk files inside subfolders of the folder it is given,
-            // never those directly in it. The top level of the All Users Programs folder is
-            // therefore scanned here. There is no try block here, so a missing folder throws out
-            // of parseStartMenu.
-            SearhFiles1(System.IO.Path.Combine(Environment.GetEnvironmentVariable("ALLUSERSPROFILE"), _programs_folder));
-
+            // never those directly in it. The top level of each Programs folder is therefore
+            // scanned here. There is no try block here, so a missing folder throws out of
+            // parseStartMenu.
             foreach (String path in _programs_path)
             {
+                SearhFiles1(System.IO.Path.Combine(path, _programs_folder));
                 RecursiveSearch1(System.IO.Path.Combine(path, _programs_folder));
             }
         }
@@ -310,6 +312,8 @@ namespace syteren
                     { 
                         Icon ic1 = Icon.FromHandle(IconPtr);
                         m_ImgList.Images.Add(ic1.ToBitmap());
+                        // FromHandle does not own the handle, so it is destroyed here.
+                        DestroyIcon(IconPtr);
                     }
                     else
                         m_ImgList.Images.Add(m_IconDefult.ToBitmap());
@@ -346,7 +350,8 @@ namespace syteren
             string[] temp = spath.Split(new char[]{','});
             string[] temp1 = temp[0].Split(new char[]{'/'});
             string[] temp2 = temp1[0].Split(new char[]{'('});
-            string str = temp2[0].Trim();
+            // A path that names a file keeps its parentheses, as in C:\Program Files (x86)\app.exe.
+            string str = File.Exists(temp1[0].Trim()) ? temp1[0].Trim() : temp2[0].Trim();
             return str;
         }
 

@@ -269,17 +269,19 @@ namespace syteren
        }
        
        /// <summary>
-       /// Removes the named value from the Run key of the tagged hive. A return value above 0
-       /// counts as failure, and then the list is not reloaded.
+       /// Removes the named value from the Run key of the tagged hive, or from its mrfix key when
+       /// the selected row is disabled. A return value above 0 counts as failure, and then the
+       /// list is not reloaded.
        /// </summary>
        private static void Delete(string name, string keyShort, string value)
        {
 
            int iRetval;
+           string run = status == "Enable" ? @"Software\mrfix\startup" : @"Software\Microsoft\Windows\CurrentVersion\Run";
            switch (keyShort)
            {
                case "HKLM:RUN":
-                   iRetval = RegistryTransaction.deletevalue(@"HKEY_LOCAL_MACHINE\Software\Microsoft\Windows\CurrentVersion\Run", name);
+                   iRetval = RegistryTransaction.deletevalue(@"HKEY_LOCAL_MACHINE\" + run, name);
                    if (iRetval > 0)
                    {
                        MessageBox.Show("This application cannot delete.", Application.ProductName, 
@@ -289,7 +291,7 @@ namespace syteren
                    break;
 
                case "HKCU:RUN":
-                   iRetval = RegistryTransaction.deletevalue(@"HKEY_CURRENT_USER\Software\Microsoft\Windows\CurrentVersion\Run", name);
+                   iRetval = RegistryTransaction.deletevalue(@"HKEY_CURRENT_USER\" + run, name);
                    if (iRetval > 0)
                    {
                        MessageBox.Show("This application cannot delete..", Application.ProductName, 
@@ -408,6 +410,7 @@ namespace syteren
                 ListViewItem lvi = new ListViewItem(strArr);
                 m_ListVew.Items.Add(lvi);
             }
+            regKey.Close();
         }
 
         static private void changeItemcolors()

@@ -170,3 +170,8 @@ int32_t GetForegroundWindow(void)
 {
 	return 0;
 }
+
+int32_t DestroyIcon(void *hIcon)
+{
+	return 1;
+}

@@ -55,6 +55,15 @@ namespace syteren.Tests
 			App.Ui(() => App.Field<Button>(typeof(startup), "m_btnRun").PerformClick());
 			Assert.Null(App.Ui(() => Find(list, "TestApp")));
 			Assert.Null(Registry.CurrentUser.OpenSubKey(Run).GetValue("TestApp"));
+
+			// A disabled entry is deleted from where it is kept.
+			Registry.CurrentUser.CreateSubKey(@"Software\mrfix\startup").SetValue("OffApp", @"C:\apps\off.exe");
+			App.Ui(() => startup.parseAllRegistrys());
+			bounds = App.Ui(() => Find(list, "OffApp").Bounds);
+			App.MouseClick(list, MouseButtons.Left, bounds.X + 5, bounds.Y + 5);
+			App.Click(App.Field<Button>(typeof(startup), "m_btnRun"));
+			App.Until(() => Find(list, "OffApp") == null);
+			Assert.Null(Registry.CurrentUser.OpenSubKey(@"Software\mrfix\startup").GetValue("OffApp"));
 		}
 
 		private static RegError Error(RegistryKey key, string value, string errtype)

@@ -52,6 +52,11 @@ namespace syteren.Tests
 			App.Shortcut(Path.Combine(Environment.GetEnvironmentVariable("ALLUSERSPROFILE"), "Start Menu", "Programs", "Left", "LeftApp.lnk"), exe, Programs + "\\LeftApp");
 			Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LeftSoft\LeftApp").SetValue("Version", "1");
 			Registry.LocalMachine.CreateSubKey(@"SOFTWARE\LeftSoft\Keep").SetValue("Version", "1");
+			// A vendor key that can't be read is passed over by the search.
+			RegistryKey denied = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\DeniedSoft\LeftApp");
+			denied.Close();
+			string deniedDir = Path.Combine(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH"), "LocalMachine", "software", "deniedsoft");
+			Process.Start("chmod", "0 \"" + deniedDir + "\"").WaitForExit();
 			// An installed program with a shortcut of its own name to a file of another name.
 			string viewer = Path.Combine(Programs, "BetaViewer", "betaview.exe");
 			Directory.CreateDirectory(Path.GetDirectoryName(viewer));
@@ -90,6 +95,7 @@ namespace syteren.Tests
 			ListView found = App.Field<ListView>(typeof(UnNormalUninstaller), "m_ListVew", un);
 			App.Until(() => App.Ui(() => App.Field<Button>(typeof(UnNormalUninstaller), "button2", un).Enabled));
 			Assert.Contains(@"hkey_local_machine\software\leftsoft\leftapp", App.Rows(found).ConvertAll(r => r[0].ToLowerInvariant()));
+			Process.Start("chmod", "755 \"" + deniedDir + "\"").WaitForExit();
 
 			// Next removes what the search found, Cancel closes the window.
 			App.Ui(() => App.Field<Button>(typeof(UnNormalUninstaller), "button2", un).PerformClick());
@@ -109,6 +115,8 @@ namespace syteren.Tests
 			File.WriteAllText(exe, "");
 			App.Shortcut(Path.Combine(menu, "Good.lnk"), exe, Programs);
 			App.Shortcut(Path.Combine(menu, "Broken.lnk"), Path.Combine(Programs, "gone.exe"), Programs);
+			// Directly in the user's Programs folder, not in a subfolder.
+			App.Shortcut(Path.Combine(menu, "..", "Top.lnk"), exe, Programs);
 
 			App.Ui(() => App.Form.m_btnTools.PerformClick());
 			UITool tool = App.Field<UITool>(typeof(Form1), "m_tool", App.Form);
@@ -116,6 +124,7 @@ namespace syteren.Tests
 			App.Ui(() => { startmenu.parseStartMenu(); startmenu.populateListView(); });
 			ListView list = startmenu.m_ListVew;
 			Assert.NotNull(Find(list, "Good"));
+			Assert.NotNull(Find(list, "Top"));
 			Assert.Equal(System.Drawing.Color.Red, App.Ui(() => Find(list, "Broken").BackColor));
 			Assert.NotEqual(System.Drawing.Color.Red, App.Ui(() => Find(list, "Good").BackColor));
 			Assert.Equal("1", App.Ui(() => App.Field<Label>(typeof(startmenu), "m_LbErr").Text));
