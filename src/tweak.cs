@@ -89,14 +89,15 @@ namespace syteren
         }
 
         /// <summary>
-        /// The "as" cast gives null when AutoReboot is missing or is not stored as a string.
+        /// AutoReboot as a string, such as "1" for the DWORD autoRebootCrash writes; null when it
+        /// is missing.
         /// </summary>
         public static string checkautoReboot()
         {
             RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\CrashControl");
-            String a = key.GetValue("AutoReboot") as string;
+            Object a = key.GetValue("AutoReboot");
             key.Close();
-            return a;
+            return a == null ? null : a.ToString();
         }
 
         /// <summary>
@@ -115,7 +116,9 @@ namespace syteren
         /// </summary>
         public static Boolean checkThumbnail() {
             RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer");
-            if (Utils.ValueNameExists(key.GetValueNames(), "ThumbnailSize"))
+            bool exists = Utils.ValueNameExists(key.GetValueNames(), "ThumbnailSize");
+            key.Close();
+            if (exists)
             {
                 return true;
             }
@@ -200,7 +203,8 @@ namespace syteren
             RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer", true);
             Object value = key.GetValue("NoTrayItemsDisplay");
             key.Close();
-            return value.ToString();
+            // "0" when the value was never set, as the Policies checks give.
+            return value == null ? "0" : value.ToString();
         }
 
         /// <summary>
@@ -244,6 +248,7 @@ namespace syteren
                     }
                 }
                 // All three must be present. Blocking only some of them still reports "0".
+                kk.Close(); k.Close(); key.Close();
                 if (Utils.checkDuplicate(m_copyList, "firefox.exe") && Utils.checkDuplicate(m_copyList, "chrome.exe") && Utils.checkDuplicate(m_copyList, "IEXPLORE.EXE"))
                 {
                     return "1";
@@ -280,10 +285,10 @@ namespace syteren
                         m_copyList.Add((string)k.GetValue(kName));
                     }
                 }
-                // New value names continue from the count. With entries "1" and "2", j starts at
-                // 3, and the added names are "3", "4", "5". This relies on the existing names
-                // running 1..Count without gaps.
-                int j = m_copyList.Count; j++;
+                // New value names continue after the highest numbered one, so none is reused even
+                // when earlier removals left gaps. With entries "1" and "3", the added names are
+                // "4", "5", "6".
+                int j = k.GetValueNames().Select(n => { int v; int.TryParse(n, out v); return v; }).DefaultIfEmpty().Max() + 1;
                 if (status == 1)
                 {
                     // Each name goes into m_copyList after it is written, so the later tests in
@@ -322,6 +327,7 @@ namespace syteren
                         }
                     }
                 }
+                k.Close(); key.Close();
             }
             catch
             {
@@ -366,6 +372,7 @@ namespace syteren
 						m_copyList.Add( NewRegedot );
 					}
 				}
+                kk.Close(); k.Close(); key.Close();
                 if (Utils.checkDuplicate(m_copyList, "regedit.exe"))
                 {
                     return "1";
@@ -398,8 +405,8 @@ namespace syteren
                         m_copyList.Add((string)k.GetValue(kName));
                     }
                 }
-                // Numbering continues from Count + 1, as in setDisallowBrowsers.
-                int j = m_copyList.Count; j++;
+                // Numbering continues after the highest numbered name, as in setDisallowBrowsers.
+                int j = k.GetValueNames().Select(n => { int v; int.TryParse(n, out v); return v; }).DefaultIfEmpty().Max() + 1;
                 if (status == 1)
                 {
                     if (!Utils.checkDuplicate(m_copyList, "regedit.exe"))
@@ -424,6 +431,7 @@ namespace syteren
                         }
                     }
                 }
+                k.Close(); key.Close();
             }
             catch{}
 		}
@@ -471,6 +479,7 @@ namespace syteren
             {
                 RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\Explorer", true);
                 key.SetValue("NoClose", status);
+                key.Close();
             }
             catch
             {
@@ -518,6 +527,7 @@ namespace syteren
             {
                 RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\Explorer", true);
                 key.SetValue("NoStartMenuMorePrograms",status);
+                key.Close();
             }
             catch
             {
@@ -562,7 +572,7 @@ namespace syteren
                 if (status == "1")
                 {
                     key.SetValue("WaitToKillAppTimeout","10000");
-                    key.SetValue("HungAppTimeout ","5000");
+                    key.SetValue("HungAppTimeout","5000");
                     k.SetValue("WaitToKillServiceTimeout","10000");
                 }
                 else
@@ -570,7 +580,7 @@ namespace syteren
                     // In this branch the two app timeouts are ints, stored as DWORDs. The other
                     // branch stores them as strings.
                     key.SetValue("WaitToKillAppTimeout",20000);
-                    key.SetValue("HungAppTimeout ", 5000);
+                    key.SetValue("HungAppTimeout", 5000);
                     k.SetValue("WaitToKillServiceTimeout","20000");
                 }
 				key.Close();
@@ -624,6 +634,7 @@ namespace syteren
             {
                 RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\Explorer", true);
                 key.SetValue("NoTrayItemsDisplay", value);
+                key.Close();
             }
             catch
             {
@@ -671,6 +682,7 @@ namespace syteren
             {
                 RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\Explorer", true);
                 key.SetValue("NoDesktop", value);
+                key.Close();
             }
             catch
             {
@@ -712,7 +724,7 @@ namespace syteren
 
         /// <summary>
         /// Reads NukeOnDelete from each per-volume subkey. The result is the value of the last
-        /// subkey enumerated.
+        /// subkey enumerated, or an empty string when the Volume key is missing or has none.
         /// </summary>
         public static string checkVistaDelete()
         {
@@ -725,15 +737,16 @@ namespace syteren
                 {
                     keyR = key.OpenSubKey( StartGUID );
                     xpyes = keyR.GetValue("NukeOnDelete");
+                    keyR.Close();
                 }
                 key.Close();
-                keyR.Close();
             }
 			catch
             {
                 MessageBox.Show("Permanent delete Fails to gerate!", "Mr.Fix", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
-			return xpyes.ToString();
+			// Empty, so the row is left out, when no volume gave a value.
+			return Convert.ToString(xpyes);
 		}
 		
 		/// <summary>
@@ -750,9 +763,9 @@ namespace syteren
                 {
                     keyR = key.OpenSubKey( StartGUID, true );
                     keyR.SetValue("NukeOnDelete", status);
+                    keyR.Close();
                 }
                 key.Close();
-                keyR.Close();
 			}
             catch
             {
@@ -819,6 +832,7 @@ namespace syteren
             {
                 RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\Explorer", true);
                 key.SetValue("NoViewOnDrive", value);
+                key.Close();
             }
             catch
             {
@@ -866,6 +880,7 @@ namespace syteren
             {
                 RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\Explorer", true);
                 key.SetValue("NoControlPanel", value);
+                key.Close();
             }
             catch
             {
@@ -894,6 +909,7 @@ namespace syteren
                     k = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\StorageDevicePolicies", true);
                     useYes = k.GetValue("WriteProtect");
                 }
+                k.Close(); key.Close();
                 return useYes.ToString();
 			}
 			catch 
@@ -963,6 +979,7 @@ namespace syteren
             {
                 RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Policies\Explorer", true);
                 key.SetValue("NoDriveTypeAutoRun", value);
+                key.Close();
             }
             catch
             {
@@ -1006,6 +1023,7 @@ namespace syteren
                         m_copyList.Add(NewPlayer);
                     }
                 }
+                kk.Close(); k.Close(); key.Close();
                 if (Utils.checkDuplicate(m_copyList, "wmplayer.exe"))
                 {
                     return "1";
@@ -1038,8 +1056,9 @@ namespace syteren
                         m_copyList.Add((string)k.GetValue(kName));
                     }
                 }
-                // Numbering continues from Count + 1. With three entries, the new name is "4".
-                int j = m_copyList.Count; j++;
+                // Numbering continues after the highest numbered name. With "1", "2" and "5",
+                // the new name is "6".
+                int j = k.GetValueNames().Select(n => { int v; int.TryParse(n, out v); return v; }).DefaultIfEmpty().Max() + 1;
                 if (status == 1)
                 {
                     if (!Utils.checkDuplicate(m_copyList, "wmplayer.exe"))
@@ -1064,6 +1083,7 @@ namespace syteren
                         }
                     }
                 }
+                k.Close(); key.Close();
             }
             catch
             {

@@ -23,6 +23,8 @@ namespace syteren.Tests
 			policies.SetValue("NoClose", 1);
 			policies.SetValue("NoViewOnDrive", 0);
 			policies.SetValue("NoDriveTypeAutoRun", 255);
+			// A blocked program left after an earlier one was unblocked, so "1" is free.
+			policies.CreateSubKey("DisallowRun").SetValue("2", "notepad.exe");
 
 			App.Ui(() => App.Form.m_btnTweaks.PerformClick());
 			ListView list = App.Field<ListView>(typeof(TweakUI), "m_Lvtweak");
@@ -39,11 +41,14 @@ namespace syteren.Tests
 			});
 			App.Click(App.Field<Button>(typeof(TweakUI), "m_btnTweak"));
 			Assert.StartsWith("All changes will affect", App.Answer());
-			App.Until(() => 0.Equals(policies.GetValue("NoClose")));
+			// Read afresh: under Mono, a key the program closed after writing reads empty through
+			// other handles of the same name.
+			App.Until(() => 0.Equals(Registry.CurrentUser.OpenSubKey(Explorer).GetValue("NoClose")));
+			policies = Registry.CurrentUser.OpenSubKey(Explorer);
 			Assert.Equal(4, policies.GetValue("NoViewOnDrive"));
 			Assert.Equal(145, policies.GetValue("NoDriveTypeAutoRun"));
 			Assert.Equal(1, policies.GetValue("DisallowRun"));
-			Assert.Equal(new[] { "IEXPLORE.EXE", "chrome.exe", "firefox.exe" }, Values(policies.OpenSubKey("DisallowRun")));
+			Assert.Equal(new[] { "IEXPLORE.EXE", "chrome.exe", "firefox.exe", "notepad.exe" }, Values(policies.OpenSubKey("DisallowRun")));
 			RegistryKey desktop = Registry.CurrentUser.OpenSubKey(@"Control Panel\Desktop");
 			Assert.Equal("1", desktop.GetValue("AutoEndTasks"));
 			Assert.Equal("10000", desktop.GetValue("WaitToKillAppTimeout"));
