@@ -296,6 +296,9 @@ namespace syteren
 											break;
 										}
 									}
+									// Found keys stay open until Next removes them.
+									if (!UnNormalUninstaller.UnNormalUninstallList.Contains(registryKey3))
+										registryKey3.Close();
 								}
 							}
 						}
