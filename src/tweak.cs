@@ -208,6 +208,22 @@ namespace syteren
         }
 
         /// <summary>
+        /// The number after the highest numbered value name in DisallowRun, 1 when there is none,
+        /// so a new entry never reuses the name of one still listed.
+        /// </summary>
+        private static int NextDisallowName(RegistryKey k)
+        {
+            int next = 1;
+            foreach (string name in k.GetValueNames())
+            {
+                int n;
+                if (int.TryParse(name, out n) && n >= next)
+                    next = n + 1;
+            }
+            return next;
+        }
+
+        /// <summary>
         /// Returns "1" only when firefox.exe, chrome.exe and IEXPLORE.EXE are all listed, "0"
         /// otherwise, and an empty string after any failure. It creates Policies\Explorer and its
         /// DisallowRun subkey when they are absent, and the set methods rely on that.
@@ -288,7 +304,7 @@ namespace syteren
                 // New value names continue after the highest numbered one, so none is reused even
                 // when earlier removals left gaps. With entries "1" and "3", the added names are
                 // "4", "5", "6".
-                int j = k.GetValueNames().Select(n => { int v; int.TryParse(n, out v); return v; }).DefaultIfEmpty().Max() + 1;
+                int j = NextDisallowName(k);
                 if (status == 1)
                 {
                     // Each name goes into m_copyList after it is written, so the later tests in
@@ -406,7 +422,7 @@ namespace syteren
                     }
                 }
                 // Numbering continues after the highest numbered name, as in setDisallowBrowsers.
-                int j = k.GetValueNames().Select(n => { int v; int.TryParse(n, out v); return v; }).DefaultIfEmpty().Max() + 1;
+                int j = NextDisallowName(k);
                 if (status == 1)
                 {
                     if (!Utils.checkDuplicate(m_copyList, "regedit.exe"))
@@ -1058,7 +1074,7 @@ namespace syteren
                 }
                 // Numbering continues after the highest numbered name. With "1", "2" and "5",
                 // the new name is "6".
-                int j = k.GetValueNames().Select(n => { int v; int.TryParse(n, out v); return v; }).DefaultIfEmpty().Max() + 1;
+                int j = NextDisallowName(k);
                 if (status == 1)
                 {
                     if (!Utils.checkDuplicate(m_copyList, "wmplayer.exe"))
