@@ -405,38 +405,45 @@ namespace syteren
             
             try
             {
-                // An exception in this loop ends it, so the remaining sibling folders at this
-                // level are skipped. Failures in deeper folders are caught by their own recursive
-                // call.
+                // A folder whose shortcuts can't be read is passed over, and its siblings and
+                // subfolders are still searched. Failures in deeper folders are caught by their
+                // own recursive call.
                 foreach (string d in Directory.GetDirectories(sDir))
                 {
-                    foreach (string f in Directory.GetFiles(d, "*.lnk"))
+                    try
                     {
-                        if (f.ToLower().Contains("install") == false)
+                        foreach (string f in Directory.GetFiles(d, "*.lnk"))
                         {
-                            IWshShortcut link = (IWshShortcut)shell.CreateShortcut(f);
-                            String str = link.TargetPath.ToString();
-                            if (str.Contains(".exe"))
+                            if (f.ToLower().Contains("install") == false)
                             {
-                                ShortcutDetails slink = new ShortcutDetails();
-                                slink.Name = System.IO.Path.GetFileNameWithoutExtension(f);
-                                slink.Target = link.TargetPath;
-                                slink.WorkingDirectory = link.WorkingDirectory;
-                                slink.ShortcutPath = f;
-                                slink.Description = link.Description;
-                                slink.Error = false;
-
-
-                                //Check whether target path exist
-                                if (!File.Exists(link.TargetPath) && !Directory.Exists(link.TargetPath))
+                                IWshShortcut link = (IWshShortcut)shell.CreateShortcut(f);
+                                String str = link.TargetPath.ToString();
+                                if (str.Contains(".exe"))
                                 {
-                                    slink.Error = true;
-                                }
+                                    ShortcutDetails slink = new ShortcutDetails();
+                                    slink.Name = System.IO.Path.GetFileNameWithoutExtension(f);
+                                    slink.Target = link.TargetPath;
+                                    slink.WorkingDirectory = link.WorkingDirectory;
+                                    slink.ShortcutPath = f;
+                                    slink.Description = link.Description;
+                                    slink.Error = false;
 
-                                ShortcutObjList.Add(slink);
-                                m_col.Add(slink.Name, slink);
+
+                                    //Check whether target path exist
+                                    if (!File.Exists(link.TargetPath) && !Directory.Exists(link.TargetPath))
+                                    {
+                                        slink.Error = true;
+                                    }
+
+                                    ShortcutObjList.Add(slink);
+                                    m_col.Add(slink.Name, slink);
+                                }
                             }
                         }
+                    }
+                    catch(Exception e)
+                    {
+                        Console.WriteLine(e.Message);
                     }
                     // Files in d were handled above, and this call handles d's subfolders.
                     RecursiveSearch1(d);
