@@ -68,7 +68,7 @@ namespace syteren
 
 		private static void Report(string child, int count, long size)
 		{
-			UIcleaner.m_tvSys1.Invoke(new UpdateGC(UIcleaner.GCUpdate1), new object[] { child, count, Utils.GetFileSize(size), 0 });
+			UIcleaner.m_tvSys1.Invoke(new UpdateGC(UIcleaner.GCUpdate), new object[] { child, count, Utils.GetFileSize(size), 0 });
 			UIcleaner.m_tvSys1.Invoke(new UpdateProgressbar(UIcleaner.UpdateProgressbar));
 		}
 

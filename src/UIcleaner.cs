@@ -1200,17 +1200,17 @@ namespace syteren
 		public static void generateAppTree(){
 			int imgIndex = 0;
 			m_tvApp1.Nodes.Clear();
-			ThreeStateTreeNode parentIE;
+			ThreeStateTreeNode parentGC;
 			//Chrome
 			if (GCCleaner.checkInstall()){
-				parentIE = new ThreeStateTreeNode("Google Chrome");
-				m_tvApp1.Nodes.Add(parentIE);
-				parentIE.SelectedImageIndex = imgIndex;
-				parentIE.ImageIndex = imgIndex;
-				childNodes(parentIE, "cache", imgIndex);
-				childNodes(parentIE, "cookies", imgIndex);
-				childNodes(parentIE, "history", imgIndex);
-				childNodes(parentIE, "download history", imgIndex);
+				parentGC = new ThreeStateTreeNode("Google Chrome");
+				m_tvApp1.Nodes.Add(parentGC);
+				parentGC.SelectedImageIndex = imgIndex;
+				parentGC.ImageIndex = imgIndex;
+				childNodes(parentGC, "cache", imgIndex);
+				childNodes(parentGC, "cookies", imgIndex);
+				childNodes(parentGC, "history", imgIndex);
+				childNodes(parentGC, "download history", imgIndex);
 			}
 			// imgIndex advances even when Chrome is not installed, so Internet Explorer always
 			// gets 1 and Firefox always gets 2.
@@ -1219,15 +1219,15 @@ namespace syteren
 			// Internet Explorer is added without an install check, unlike the other browsers. Its
 			// node text must match the "Internet Explorer" cases in generateCheckedNodes and
 			// m_tvApp1_MouseClick.
-			ThreeStateTreeNode parentGoogle = new ThreeStateTreeNode("Internet Explorer");
-			m_tvApp1.Nodes.Add(parentGoogle);
-			parentGoogle.ImageIndex = imgIndex;
-			parentGoogle.SelectedImageIndex = imgIndex;
-			childNodes(parentGoogle, "cache", imgIndex);
-			childNodes(parentGoogle, "cookies", imgIndex);
-			childNodes(parentGoogle, "history", imgIndex);
-			childNodes(parentGoogle, "typed URLs", imgIndex);
-			childNodes(parentGoogle, "Index.dat", imgIndex);
+			ThreeStateTreeNode parentIE = new ThreeStateTreeNode("Internet Explorer");
+			m_tvApp1.Nodes.Add(parentIE);
+			parentIE.ImageIndex = imgIndex;
+			parentIE.SelectedImageIndex = imgIndex;
+			childNodes(parentIE, "cache", imgIndex);
+			childNodes(parentIE, "cookies", imgIndex);
+			childNodes(parentIE, "history", imgIndex);
+			childNodes(parentIE, "typed URLs", imgIndex);
+			childNodes(parentIE, "Index.dat", imgIndex);
 			imgIndex ++;
 			
 			ThreeStateTreeNode parentFF;
@@ -1352,7 +1352,7 @@ namespace syteren
 			m_lvResult.Refresh();
 		}
 		//for GC category
-		public static void GCUpdate1(string category, int count, string fileSize, int index){
+		public static void GCUpdate(string category, int count, string fileSize, int index){
 			ListViewItem item1 = new ListViewItem(category);
 			item1.Checked = true;
 			item1.Group = GCgroup;
