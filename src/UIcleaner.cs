@@ -50,46 +50,46 @@ namespace syteren
             // and the result list: 0 Chrome, 1 IE, 2 Firefox, 3 Windows, 4 "my reg", 5 Music, 6
             // Media Player, 7 QuickTime, 8 RealPlayer, 9 Flash, 10 Skype, 11 web, 12 and 13
             // Safari. Inserting or reordering an image shifts every later index.
-            m_imglist.Images.Add((Image)m_bmpGC);
+            m_imglist.Images.Add(m_bmpGC);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.IE-32.png");
             m_bmpIE = new Bitmap(inputStream);
-            m_imglist.Images.Add((Image)m_bmpIE);
+            m_imglist.Images.Add(m_bmpIE);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.Firefox-32.png");
             m_bmpFX = new Bitmap(inputStream);
-            m_imglist.Images.Add((Image)m_bmpFX);
+            m_imglist.Images.Add(m_bmpFX);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.Icone-Windows-32.png");
             m_bmpSys= new Bitmap(inputStream);
-            m_imglist.Images.Add((Image)m_bmpSys);
+            m_imglist.Images.Add(m_bmpSys);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.my reg.png");
             m_bmpSys1= new Bitmap(inputStream);
-            m_imglist.Images.Add((Image)m_bmpSys1);
+            m_imglist.Images.Add(m_bmpSys1);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.Music_32.png");
             m_bmpMedia = new Bitmap(inputStream);
-            m_imglist.Images.Add((Image)m_bmpMedia);
+            m_imglist.Images.Add(m_bmpMedia);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.Windows media player_32.png");
             m_bmpWM = new Bitmap(inputStream);
-            m_imglist.Images.Add((Image)m_bmpWM);
+            m_imglist.Images.Add(m_bmpWM);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.Quicktime_32.png");
             m_bmpQT = new Bitmap(inputStream);
-            m_imglist.Images.Add((Image)m_bmpQT);
+            m_imglist.Images.Add(m_bmpQT);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.Real Player.png");
             m_bmpRP = new Bitmap(inputStream);
-            m_imglist.Images.Add((Image)m_bmpRP);
+            m_imglist.Images.Add(m_bmpRP);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.Flash_32.png");
             m_bmpFP = new Bitmap(inputStream);
-            m_imglist.Images.Add((Image)m_bmpFP);
+            m_imglist.Images.Add(m_bmpFP);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.Skype-32.png");
             m_bmpSkype= new Bitmap(inputStream);
-            m_imglist.Images.Add((Image)m_bmpSkype);
+            m_imglist.Images.Add(m_bmpSkype);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.web_32.png");
             m_bmpWeb = new Bitmap(inputStream);
-            m_imglist.Images.Add((Image)m_bmpWeb);
+            m_imglist.Images.Add(m_bmpWeb);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.Safari-32.png");
             m_bmpSafariLarge = new Bitmap(inputStream);
-            m_imglist.Images.Add((Image)m_bmpSafariLarge);
+            m_imglist.Images.Add(m_bmpSafariLarge);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.Safari-32.png");
             m_bmpSafariSmall = new Bitmap(inputStream);
-            m_imglist.Images.Add((Image)m_bmpSafariSmall);
+            m_imglist.Images.Add(m_bmpSafariSmall);
             inputStream = asmb.GetManifestResourceStream("syteren.Images.ajax-loader.gif");
             m_bmpProgress = new Bitmap(inputStream);
             // 32-bit depth keeps the alpha channel of the icons.
@@ -155,7 +155,7 @@ namespace syteren
 			
 			m_btnScan.Location = new Point(350, 365);
 			m_btnScan.Size = new Size(244,55);
-			m_btnScan.Image = (Image) m_bmpScan;
+			m_btnScan.Image = m_bmpScan;
 			m_btnScan.BorderStyle = BorderStyle.None;
 			m_btnScan.SizeMode = PictureBoxSizeMode.CenterImage;
 			m_btnScan.Click += new EventHandler(m_btnScan_Click);
@@ -223,7 +223,7 @@ namespace syteren
 		    
 		    m_btnClean.Location = new Point(15, 360);
 			m_btnClean.Size = new Size(244,55);
-			m_btnClean.Image = (Image) m_bmpClean;
+			m_btnClean.Image = m_bmpClean;
 			m_btnClean.BorderStyle = BorderStyle.None;
 			m_btnClean.SizeMode = PictureBoxSizeMode.CenterImage;
 			m_btnClean.Click += new EventHandler(m_btnClean_Click);
@@ -233,7 +233,7 @@ namespace syteren
 			//write the pictures and labels 
 			m_pic.Location = new Point(20, 5);
 			m_pic.Size = new Size(32,32);
-			m_pic.Image = (Image)m_bmppic;
+			m_pic.Image = m_bmppic;
 			m_pic.BorderStyle = BorderStyle.None;
 			m_pic.BackColor = Color.Transparent;
 			m_pic.SizeMode = PictureBoxSizeMode.CenterImage;
@@ -258,7 +258,7 @@ namespace syteren
 			//return button when scanning finish
 			m_btnBack.Location = new Point(560, 350);
 			m_btnBack.Size = new Size(48,48);
-			m_btnBack.Image = (Image)m_bmpback;
+			m_btnBack.Image = m_bmpback;
 			m_btnBack.BorderStyle = BorderStyle.None;
 			m_btnBack.SizeMode = PictureBoxSizeMode.CenterImage;
 			m_btnBack.MouseHover += new EventHandler(m_btnBack_MouseHover);
@@ -271,7 +271,7 @@ namespace syteren
 			m_progress.Location = new Point(15, 350);
 			m_progress.Size = new Size(48, 48);
 			// The animated gif plays while this box is visible during scanning and cleaning.
-			m_progress.Image = (Image) m_bmpProgress;
+			m_progress.Image = m_bmpProgress;
 		    m_progress.BorderStyle = BorderStyle.None;
 			m_progress.SizeMode = PictureBoxSizeMode.CenterImage;
 			m_progress.Visible = false;
@@ -352,11 +352,11 @@ namespace syteren
 		
 		//the button back methods event
 		private void m_btnBack_MouseLeave(Object sender, EventArgs e){
-		    m_btnBack.Image = (Image) m_bmpback;
+		    m_btnBack.Image = m_bmpback;
 		}
 		
 		private void m_btnBack_MouseHover(Object sender, EventArgs e){
-		    m_btnBack.Image = (Image) m_bmpback1;
+		    m_btnBack.Image = m_bmpback1;
 		}
 		
 		//btn syste mouse down event
@@ -1156,8 +1156,7 @@ namespace syteren
 								break;
 	                	}
 		                }else if( parent.Text == "Internet and chat"){
-		                	string tmp = node.Text;
-		                	switch (tmp) {
+		                	switch (node.Text) {
 							case "Skype":
 								m_Skype = true;
 								m_progressbar.Maximum += 1;
