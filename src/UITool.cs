@@ -25,8 +25,8 @@ namespace syteren
       public static Panel m_pnlTool;
   
       private Bitmap m_bmpBtnUnst1    = null;
-      private Bitmap m_bmpBtnStUp1    = null;
       private Bitmap m_bmpBtnStMnu    = null;
+      private Bitmap m_bmpBtnStUp     = null;
       private Bitmap m_bmppic         = null;
 
       private Button m_btnUnst        = null;
@@ -65,10 +65,10 @@ namespace syteren
           m_bmpBtnUnst1   = new Bitmap(myStream);
 
           myStream = myAssembly.GetManifestResourceStream("syteren.Images.screen_windows.png");
-          m_bmpBtnStUp1 = new Bitmap(myStream);
+          m_bmpBtnStMnu = new Bitmap(myStream);
 
           myStream = myAssembly.GetManifestResourceStream("syteren.Images.Run 1_32.png");
-          m_bmpBtnStMnu = new Bitmap(myStream);
+          m_bmpBtnStUp = new Bitmap(myStream);
 
           myStream = myAssembly.GetManifestResourceStream("syteren.Images.Settings_48.png");
           m_bmppic = new Bitmap(myStream);
@@ -103,9 +103,7 @@ namespace syteren
           m_btnStartMnu             = new Button();
           m_btnStartMnu.Location    = new Point(3, 210);
           m_btnStartMnu.Size        = new Size(80, 70);
-          // The start menu button shows the screen_windows image held in m_bmpBtnStUp1; the field
-          // names do not follow the buttons.
-          m_btnStartMnu.Image       = m_bmpBtnStUp1;
+          m_btnStartMnu.Image       = m_bmpBtnStMnu;
           m_btnStartMnu.Click      += new EventHandler(m_btnStartMnu_Click);
           m_btnStartMnu.Text        = "start menu scanner";
           m_btnStartMnu.TextAlign   = ContentAlignment.BottomCenter;
@@ -119,8 +117,7 @@ namespace syteren
           m_btnStartUp             = new Button();
           m_btnStartUp.Location    = new Point(3, 135);
           m_btnStartUp.Size        = new Size(80, 70);
-          // Likewise, the startup button shows the Run image held in m_bmpBtnStMnu.
-          m_btnStartUp.Image       = m_bmpBtnStMnu;
+          m_btnStartUp.Image       = m_bmpBtnStUp;
           m_btnStartUp.Text        = "startup manager";
           m_btnStartUp.Click      += new EventHandler(m_btnStartUp_Click);
           m_btnStartUp.TextAlign   = ContentAlignment.BottomCenter;
