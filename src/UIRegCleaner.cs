@@ -55,10 +55,10 @@ namespace syteren
 		private CheckBox m_cbxDlls = null;
 		private CheckBox m_cbxFonts = null;
 		private CheckBox m_cbxDrvs = null;
-		private CheckBox m_cbxCOM1 = null;
+		private CheckBox m_cbxActiveX = null;
 		private CheckBox m_cbxFileType = null;
-		private CheckBox m_cbxCOMAppId = null;
-		private CheckBox m_cbxExplorer = null;
+		private CheckBox m_cbxAddRemove = null;
+		private CheckBox m_cbxStartup = null;
 		private CheckBox m_cbxInstallRef = null;
 		private CheckBox m_cbxHelp = null;
 		private CheckBox m_cbxMUI = null;
@@ -66,10 +66,10 @@ namespace syteren
 		private Label m_lblDlls = null;
 		private Label m_lblFonts = null;
 		private Label m_lblDrvs = null;
-		private Label m_lblCOM = null;
+		private Label m_lblActiveX = null;
 		private Label m_lblFileType = null;
-		private Label m_lblCOMAppId = null;
-		private Label m_lblExplorer = null;
+		private Label m_lblAddRemove = null;
+		private Label m_lblStartup = null;
 		private Label m_lblInstallRef = null;
 		private Label m_lblHelp = null;
 		private Label m_lblMUI = null;
@@ -176,20 +176,19 @@ namespace syteren
         /// </summary>
         private bool checkCheckboxes()
         {
-            return m_cbxCOM1.Checked || m_cbxCOMAppId.Checked || m_cbxFileType.Checked || m_cbxAppPth.Checked || m_cbxDlls.Checked || m_cbxFonts.Checked || m_cbxDrvs.Checked || m_cbxHelp.Checked || m_cbxExplorer.Checked || m_cbxMUI.Checked;
+            return m_cbxActiveX.Checked || m_cbxAddRemove.Checked || m_cbxFileType.Checked || m_cbxAppPth.Checked || m_cbxDlls.Checked || m_cbxFonts.Checked || m_cbxDrvs.Checked || m_cbxHelp.Checked || m_cbxStartup.Checked || m_cbxMUI.Checked;
         }
 
 		/// <summary>
-		/// Every selected Init runs before any Scan starts. Box names differ from scanner names:
-		/// m_cbxCOM1 maps to ActiveX, m_cbxCOMAppId to AddRemove, and m_cbxExplorer to Startup.
+		/// Every selected Init runs before any Scan starts.
 		/// </summary>
 		private void PrepareScanning()
 		{
-			if(m_cbxCOM1.Checked)
+			if(m_cbxActiveX.Checked)
 			{
 				RegScanner.InitActiveX();
 			}
-			if(m_cbxCOMAppId.Checked)
+			if(m_cbxAddRemove.Checked)
 			{
 				RegScanner.InitAddRemove();
 			}
@@ -217,7 +216,7 @@ namespace syteren
 			{
 				RegScanner.InitHelp();
 			}
-			if(m_cbxExplorer.Checked)
+			if(m_cbxStartup.Checked)
 			{
 				RegScanner.InitStartup();
 			}
@@ -237,13 +236,13 @@ namespace syteren
 			try
 			{
 				PrepareScanning();
-                if (m_cbxCOM1.Checked) {
+                if (m_cbxActiveX.Checked) {
 					m_countsection++;
 					threadCurrent = new Thread(new ThreadStart(RegScanner.ScanActiveX));
 					threadCurrent.Start();
 					threadCurrent.Join();
 				}
-                if (m_cbxCOMAppId.Checked) {
+                if (m_cbxAddRemove.Checked) {
 					m_countsection++;
 					threadCurrent = new Thread(new ThreadStart(RegScanner.ScanAddRemove));
 					threadCurrent.Start();
@@ -285,7 +284,7 @@ namespace syteren
 					threadCurrent.Start();
 					threadCurrent.Join();
 				}
-                if (m_cbxExplorer.Checked) {
+                if (m_cbxStartup.Checked) {
 					m_countsection++;
 					threadCurrent = new Thread(new ThreadStart(RegScanner.ScanStartup));
 					threadCurrent.Start();
@@ -572,28 +571,28 @@ namespace syteren
 			m_lblDrvs.MouseLeave += new EventHandler(m_lblDrvs_MouseLeave);
 			m_pnlchklist.Controls.Add(m_lblDrvs);
 
-			m_cbxCOM1 = new CheckBox();
-			m_cbxCOM1.AutoSize = true;
-			m_cbxCOM1.Location = new System.Drawing.Point(50, 140);
-			m_cbxCOM1.Name = "COM";
-			m_cbxCOM1.Size = new System.Drawing.Size(80, 17);
-			m_cbxCOM1.TabIndex = 1;
-			m_cbxCOM1.BackColor = Color.Transparent;
-			m_cbxCOM1.Checked = true;
-			m_pnlchklist.Controls.Add(m_cbxCOM1);
+			m_cbxActiveX = new CheckBox();
+			m_cbxActiveX.AutoSize = true;
+			m_cbxActiveX.Location = new System.Drawing.Point(50, 140);
+			m_cbxActiveX.Name = "COM";
+			m_cbxActiveX.Size = new System.Drawing.Size(80, 17);
+			m_cbxActiveX.TabIndex = 1;
+			m_cbxActiveX.BackColor = Color.Transparent;
+			m_cbxActiveX.Checked = true;
+			m_pnlchklist.Controls.Add(m_cbxActiveX);
 
-			m_lblCOM = new Label();
-			m_lblCOM.Location = new Point(65, 139);
-			m_lblCOM.Font = new Font("Courier New", 9, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-			m_lblCOM.Size = new Size(35, 13);
-			m_lblCOM.BackColor = Color.Transparent;
-			m_lblCOM.Text = "ActiveX class issues";
-			m_lblCOM.ForeColor = Color.Black;
-			m_lblCOM.AutoSize = true;
-			m_lblCOM.MouseClick += new MouseEventHandler(m_lblCOM_MouseClick);
-			m_lblCOM.MouseHover += new EventHandler(m_lblCOM_MouseHover);
-			m_lblCOM.MouseLeave += new EventHandler(m_lblCOM_MouseLeave);
-			m_pnlchklist.Controls.Add(m_lblCOM);
+			m_lblActiveX = new Label();
+			m_lblActiveX.Location = new Point(65, 139);
+			m_lblActiveX.Font = new Font("Courier New", 9, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+			m_lblActiveX.Size = new Size(35, 13);
+			m_lblActiveX.BackColor = Color.Transparent;
+			m_lblActiveX.Text = "ActiveX class issues";
+			m_lblActiveX.ForeColor = Color.Black;
+			m_lblActiveX.AutoSize = true;
+			m_lblActiveX.MouseClick += new MouseEventHandler(m_lblActiveX_MouseClick);
+			m_lblActiveX.MouseHover += new EventHandler(m_lblActiveX_MouseHover);
+			m_lblActiveX.MouseLeave += new EventHandler(m_lblActiveX_MouseLeave);
+			m_pnlchklist.Controls.Add(m_lblActiveX);
 
 			m_cbxFileType = new CheckBox();
 			m_cbxFileType.AutoSize = true;
@@ -618,51 +617,51 @@ namespace syteren
 			m_lblFileType.AutoSize = true;
 			m_pnlchklist.Controls.Add(m_lblFileType);
 
-			m_cbxCOMAppId = new CheckBox();
-			m_cbxCOMAppId.AutoSize = true;
-			m_cbxCOMAppId.Location = new System.Drawing.Point(50, 180);
-			m_cbxCOMAppId.Name = "Add/Remove programs issues";
-			m_cbxCOMAppId.Size = new System.Drawing.Size(80, 17);
-			m_cbxCOMAppId.TabIndex = 1;
-			m_cbxCOMAppId.BackColor = Color.Transparent;
-			m_cbxCOMAppId.Checked = true;
-			m_pnlchklist.Controls.Add(m_cbxCOMAppId);
+			m_cbxAddRemove = new CheckBox();
+			m_cbxAddRemove.AutoSize = true;
+			m_cbxAddRemove.Location = new System.Drawing.Point(50, 180);
+			m_cbxAddRemove.Name = "Add/Remove programs issues";
+			m_cbxAddRemove.Size = new System.Drawing.Size(80, 17);
+			m_cbxAddRemove.TabIndex = 1;
+			m_cbxAddRemove.BackColor = Color.Transparent;
+			m_cbxAddRemove.Checked = true;
+			m_pnlchklist.Controls.Add(m_cbxAddRemove);
 
-			m_lblCOMAppId = new Label();
-			m_lblCOMAppId.Location = new Point(65, 179);
-			m_lblCOMAppId.Font = new Font("Courier New", 9, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-			m_lblCOMAppId.Size = new Size(35, 13);
-			m_lblCOMAppId.BackColor = Color.Transparent;
-			m_lblCOMAppId.Text = "Add/Remove programs issues";
-			m_lblCOMAppId.ForeColor = Color.Black;
-			m_lblCOMAppId.AutoSize = true;
-			m_lblCOMAppId.MouseClick += new MouseEventHandler(m_lblCOMAppId_MouseClick);
-			m_lblCOMAppId.MouseHover += new EventHandler(m_lblCOMAppId_MouseHover);
-			m_lblCOMAppId.MouseLeave += new EventHandler(m_lblCOMAppId_MouseLeave);
-			m_pnlchklist.Controls.Add(m_lblCOMAppId);
+			m_lblAddRemove = new Label();
+			m_lblAddRemove.Location = new Point(65, 179);
+			m_lblAddRemove.Font = new Font("Courier New", 9, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+			m_lblAddRemove.Size = new Size(35, 13);
+			m_lblAddRemove.BackColor = Color.Transparent;
+			m_lblAddRemove.Text = "Add/Remove programs issues";
+			m_lblAddRemove.ForeColor = Color.Black;
+			m_lblAddRemove.AutoSize = true;
+			m_lblAddRemove.MouseClick += new MouseEventHandler(m_lblAddRemove_MouseClick);
+			m_lblAddRemove.MouseHover += new EventHandler(m_lblAddRemove_MouseHover);
+			m_lblAddRemove.MouseLeave += new EventHandler(m_lblAddRemove_MouseLeave);
+			m_pnlchklist.Controls.Add(m_lblAddRemove);
 
-			m_cbxExplorer = new CheckBox();
-			m_cbxExplorer.AutoSize = true;
-			m_cbxExplorer.Location = new System.Drawing.Point(50, 200);
-			m_cbxExplorer.Name = "Startup locations";
-			m_cbxExplorer.Size = new System.Drawing.Size(80, 17);
-			m_cbxExplorer.TabIndex = 1;
-			m_cbxExplorer.BackColor = Color.Transparent;
-			m_cbxExplorer.Checked = true;
-			m_pnlchklist.Controls.Add(m_cbxExplorer);
+			m_cbxStartup = new CheckBox();
+			m_cbxStartup.AutoSize = true;
+			m_cbxStartup.Location = new System.Drawing.Point(50, 200);
+			m_cbxStartup.Name = "Startup locations";
+			m_cbxStartup.Size = new System.Drawing.Size(80, 17);
+			m_cbxStartup.TabIndex = 1;
+			m_cbxStartup.BackColor = Color.Transparent;
+			m_cbxStartup.Checked = true;
+			m_pnlchklist.Controls.Add(m_cbxStartup);
 
-			m_lblExplorer = new Label();
-			m_lblExplorer.Location = new Point(65, 199);
-			m_lblExplorer.Font = new Font("Courier New", 9, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-			m_lblExplorer.Size = new Size(35, 13);
-			m_lblExplorer.BackColor = Color.Transparent;
-			m_lblExplorer.Text = "Startup locations";
-			m_lblExplorer.ForeColor = Color.Black;
-			m_lblExplorer.AutoSize = true;
-			m_lblExplorer.MouseClick += new MouseEventHandler(m_lblExplorer_MouseClick);
-			m_lblExplorer.MouseHover += new EventHandler(m_lblExplorer_MouseHover);
-			m_lblExplorer.MouseLeave += new EventHandler(m_lblExplorer_MouseLeave);
-			m_pnlchklist.Controls.Add(m_lblExplorer);
+			m_lblStartup = new Label();
+			m_lblStartup.Location = new Point(65, 199);
+			m_lblStartup.Font = new Font("Courier New", 9, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+			m_lblStartup.Size = new Size(35, 13);
+			m_lblStartup.BackColor = Color.Transparent;
+			m_lblStartup.Text = "Startup locations";
+			m_lblStartup.ForeColor = Color.Black;
+			m_lblStartup.AutoSize = true;
+			m_lblStartup.MouseClick += new MouseEventHandler(m_lblStartup_MouseClick);
+			m_lblStartup.MouseHover += new EventHandler(m_lblStartup_MouseHover);
+			m_lblStartup.MouseLeave += new EventHandler(m_lblStartup_MouseLeave);
+			m_pnlchklist.Controls.Add(m_lblStartup);
 
 			m_cbxHelp = new CheckBox();
 			m_cbxHelp.AutoSize = true;
@@ -984,10 +983,10 @@ namespace syteren
 			m_cbxDlls.Checked = false;
 			m_cbxFonts.Checked = false;
 			m_cbxDrvs.Checked = false;
-			m_cbxCOM1.Checked = false;
+			m_cbxActiveX.Checked = false;
 			m_cbxFileType.Checked = false;
-			m_cbxCOMAppId.Checked = false;
-			m_cbxExplorer.Checked = false;
+			m_cbxAddRemove.Checked = false;
+			m_cbxStartup.Checked = false;
 			m_cbxHelp.Checked = false;
 			m_cbxMUI.Checked = false;
 		}
@@ -1001,10 +1000,10 @@ namespace syteren
 			m_cbxDlls.Checked = true;
 			m_cbxFonts.Checked = true;
 			m_cbxDrvs.Checked = true;
-			m_cbxCOM1.Checked = true;
+			m_cbxActiveX.Checked = true;
 			m_cbxFileType.Checked = true;
-			m_cbxCOMAppId.Checked = true;
-			m_cbxExplorer.Checked = true;
+			m_cbxAddRemove.Checked = true;
+			m_cbxStartup.Checked = true;
 			m_cbxHelp.Checked = true;
 			m_cbxMUI.Checked = true;
 		}
@@ -1138,33 +1137,33 @@ namespace syteren
 		}
 
 		//com class instances
-		private void m_lblCOM_MouseLeave(object sender, EventArgs e)
+		private void m_lblActiveX_MouseLeave(object sender, EventArgs e)
 		{
-			m_lblCOM.BackColor = Color.Transparent;
-			m_lblCOM.ForeColor = Color.Black;
+			m_lblActiveX.BackColor = Color.Transparent;
+			m_lblActiveX.ForeColor = Color.Black;
 		}
 
-		private void m_lblCOM_MouseHover(object sender, EventArgs e)
+		private void m_lblActiveX_MouseHover(object sender, EventArgs e)
 		{
-			m_lblCOM.BackColor = Color.Blue;
-			m_lblCOM.ForeColor = Color.White;
+			m_lblActiveX.BackColor = Color.Blue;
+			m_lblActiveX.ForeColor = Color.White;
 		}
 
-		private void m_lblCOM_MouseClick(object sender, MouseEventArgs e)
+		private void m_lblActiveX_MouseClick(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Right)
 			{
-				m_ChkBxContMnu.Show(m_lblCOM, new Point(e.X, e.Y));
+				m_ChkBxContMnu.Show(m_lblActiveX, new Point(e.X, e.Y));
 			}
 			if (e.Button == MouseButtons.Left)
 			{
-				if (m_cbxCOM1.Checked == false)
+				if (m_cbxActiveX.Checked == false)
 				{
-					m_cbxCOM1.Checked = true;
+					m_cbxActiveX.Checked = true;
 				}
 				else
 				{
-					m_cbxCOM1.Checked = false;
+					m_cbxActiveX.Checked = false;
 				}
 			}
 		}
@@ -1202,65 +1201,65 @@ namespace syteren
 		}
 
 		//Add/Remove programs issues
-		private void m_lblCOMAppId_MouseLeave(object sender, EventArgs e)
+		private void m_lblAddRemove_MouseLeave(object sender, EventArgs e)
 		{
-			m_lblCOMAppId.BackColor = Color.Transparent;
-			m_lblCOMAppId.ForeColor = Color.Black;
+			m_lblAddRemove.BackColor = Color.Transparent;
+			m_lblAddRemove.ForeColor = Color.Black;
 		}
 
-		private void m_lblCOMAppId_MouseHover(object sender, EventArgs e)
+		private void m_lblAddRemove_MouseHover(object sender, EventArgs e)
 		{
-			m_lblCOMAppId.BackColor = Color.Blue;
-			m_lblCOMAppId.ForeColor = Color.White;
+			m_lblAddRemove.BackColor = Color.Blue;
+			m_lblAddRemove.ForeColor = Color.White;
 		}
 
-		private void m_lblCOMAppId_MouseClick(object sender, MouseEventArgs e)
+		private void m_lblAddRemove_MouseClick(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Right)
 			{
-				m_ChkBxContMnu.Show(m_lblCOMAppId, new Point(e.X, e.Y));
+				m_ChkBxContMnu.Show(m_lblAddRemove, new Point(e.X, e.Y));
 			}
 			if (e.Button == MouseButtons.Left)
 			{
-				if (m_cbxCOMAppId.Checked == false)
+				if (m_cbxAddRemove.Checked == false)
 				{
-					m_cbxCOMAppId.Checked = true;
+					m_cbxAddRemove.Checked = true;
 				}
 				else
 				{
-					m_cbxCOMAppId.Checked = false;
+					m_cbxAddRemove.Checked = false;
 				}
 			}
 		}
 
 		//startup locations
-		private void m_lblExplorer_MouseLeave(object sender, EventArgs e)
+		private void m_lblStartup_MouseLeave(object sender, EventArgs e)
 		{
-			m_lblExplorer.BackColor = Color.Transparent;
-			m_lblExplorer.ForeColor = Color.Black;
+			m_lblStartup.BackColor = Color.Transparent;
+			m_lblStartup.ForeColor = Color.Black;
 		}
 
-		private void m_lblExplorer_MouseHover(object sender, EventArgs e)
+		private void m_lblStartup_MouseHover(object sender, EventArgs e)
 		{
-			m_lblExplorer.BackColor = Color.Blue;
-			m_lblExplorer.ForeColor = Color.White;
+			m_lblStartup.BackColor = Color.Blue;
+			m_lblStartup.ForeColor = Color.White;
 		}
 
-		private void m_lblExplorer_MouseClick(object sender, MouseEventArgs e)
+		private void m_lblStartup_MouseClick(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Right)
 			{
-				m_ChkBxContMnu.Show(m_lblExplorer, new Point(e.X, e.Y));
+				m_ChkBxContMnu.Show(m_lblStartup, new Point(e.X, e.Y));
 			}
 			if (e.Button == MouseButtons.Left)
 			{
-				if (m_cbxExplorer.Checked == false)
+				if (m_cbxStartup.Checked == false)
 				{
-					m_cbxExplorer.Checked = true;
+					m_cbxStartup.Checked = true;
 				}
 				else
 				{
-					m_cbxExplorer.Checked = false;
+					m_cbxStartup.Checked = false;
 				}
 			}
 		}

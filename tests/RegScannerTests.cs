@@ -31,7 +31,7 @@ namespace syteren.Tests
 			App.Ui(() => App.Form.m_btnRegistry.PerformClick());
 			App.Ui(() =>
 			{
-				foreach (string box in new[] { "m_cbxAppPth", "m_cbxDlls", "m_cbxFonts", "m_cbxDrvs", "m_cbxCOM1", "m_cbxFileType", "m_cbxCOMAppId", "m_cbxExplorer", "m_cbxHelp", "m_cbxMUI" })
+				foreach (string box in new[] { "m_cbxAppPth", "m_cbxDlls", "m_cbxFonts", "m_cbxDrvs", "m_cbxActiveX", "m_cbxFileType", "m_cbxAddRemove", "m_cbxStartup", "m_cbxHelp", "m_cbxMUI" })
 					App.Field<CheckBox>(typeof(UIRegCleaner), box, Page).Checked = Array.IndexOf(boxes, box) >= 0;
 			});
 			App.Click(App.Field<PictureBox>(typeof(UIRegCleaner), "m_BtnScanNow", Page));
@@ -54,7 +54,7 @@ namespace syteren.Tests
 			File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable("SystemRoot"), "system32", "valid.drv"), "");
 			string cv = @"HKEY_LOCAL_MACHINE\software\microsoft\windows\currentversion\";
 
-			List<string[]> rows = ScanNow("m_cbxAppPth", "m_cbxDlls", "m_cbxFonts", "m_cbxDrvs", "m_cbxCOM1", "m_cbxFileType", "m_cbxCOMAppId", "m_cbxExplorer", "m_cbxHelp", "m_cbxMUI");
+			List<string[]> rows = ScanNow("m_cbxAppPth", "m_cbxDlls", "m_cbxFonts", "m_cbxDrvs", "m_cbxActiveX", "m_cbxFileType", "m_cbxAddRemove", "m_cbxStartup", "m_cbxHelp", "m_cbxMUI");
 			List<string[]> expected = new List<string[]>
 			{
 				Row("ActiveX class issues", "\"" + Scan("missing.exe") + "\" -automation", @"HKEY_CLASSES_ROOT\clsid\{00000000-0000-0000-0000-000000000bad}"),
@@ -103,7 +103,7 @@ namespace syteren.Tests
 			Assert.DoesNotContain("BadRun", backup);
 			Assert.Equal(new[] { "BadRun", "GoodRun" }, Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run").GetValueNames().OrderBy(n => n));
 
-			Assert.Equal(new[] { new[] { "Startup locations", "BadRun", cv + "run" } }, ScanNow("m_cbxExplorer"));
+			Assert.Equal(new[] { new[] { "Startup locations", "BadRun", cv + "run" } }, ScanNow("m_cbxStartup"));
 			App.Click(App.Field<PictureBox>(typeof(UIRegCleaner), "m_BtnSyteRen"));
 			Assert.Equal("Do you want to backup before fix the problems?", App.Answer("No"));
 			while (!App.Answer("OK").StartsWith("Removed problems successfully!")) { }
@@ -117,7 +117,7 @@ namespace syteren.Tests
 			Assert.Equal(new[] { "GoodRun" }, Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run").GetValueNames());
 
 			// Nothing invalid is left; a ticked category with nothing in it still ends the scan.
-			Assert.Empty(ScanNow("m_cbxAppPth", "m_cbxDlls", "m_cbxFonts", "m_cbxDrvs", "m_cbxCOM1", "m_cbxFileType", "m_cbxCOMAppId", "m_cbxExplorer", "m_cbxHelp", "m_cbxMUI"));
+			Assert.Empty(ScanNow("m_cbxAppPth", "m_cbxDlls", "m_cbxFonts", "m_cbxDrvs", "m_cbxActiveX", "m_cbxFileType", "m_cbxAddRemove", "m_cbxStartup", "m_cbxHelp", "m_cbxMUI"));
 			App.Until(() => App.Field<Label>(typeof(UIRegCleaner), "m_lbl1").Visible);
 			Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\Drivers32");
 			Assert.Empty(ScanNow("m_cbxDrvs"));
