@@ -822,19 +822,19 @@ namespace syteren
 
 			// Row menu: open the row's key in regedit, check all rows, uncheck all rows. Its
 			// handlers are menuItem1, menuItem2 and menuItem3, in that order.
-			MenuItem mnuItemFixe = new MenuItem();
-			mnuItemFixe.Click += new System.EventHandler(menuItem1_Click);
-			MenuItem mnuItemRefs = new MenuItem();
-			mnuItemRefs.Click += new System.EventHandler(menuItem2_Click);
-			MenuItem mnuItemAbout = new MenuItem();
-			mnuItemAbout.Click += new System.EventHandler(menuItem3_Click);
-			m_LvContMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { mnuItemFixe, mnuItemRefs, mnuItemAbout });
-			mnuItemFixe.Index = 0;
-			mnuItemFixe.Text = "Open in regedit";
-			mnuItemRefs.Index = 1;
-			mnuItemRefs.Text = "Select All";
-			mnuItemAbout.Index = 2;
-			mnuItemAbout.Text = "Deselect All";
+			MenuItem mnuItemRegedit = new MenuItem();
+			mnuItemRegedit.Click += new System.EventHandler(menuItem1_Click);
+			MenuItem mnuItemSelectAll = new MenuItem();
+			mnuItemSelectAll.Click += new System.EventHandler(menuItem2_Click);
+			MenuItem mnuItemDeselectAll = new MenuItem();
+			mnuItemDeselectAll.Click += new System.EventHandler(menuItem3_Click);
+			m_LvContMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { mnuItemRegedit, mnuItemSelectAll, mnuItemDeselectAll });
+			mnuItemRegedit.Index = 0;
+			mnuItemRegedit.Text = "Open in regedit";
+			mnuItemSelectAll.Index = 1;
+			mnuItemSelectAll.Text = "Select All";
+			mnuItemDeselectAll.Index = 2;
+			mnuItemDeselectAll.Text = "Deselect All";
 
 			m_grpSysInfo = new GroupBox();
 			m_grpSysInfo.Text = "System Information";
