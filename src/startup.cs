@@ -47,8 +47,8 @@ namespace syteren
         static private int       ErrCount       = 0;
 
        
-        static private Button        m_btnFix        = new Button();        
-        static private Button        m_btnRun        = new Button();
+        static private Button        m_btnDisable    = new Button();        
+        static private Button        m_btnDelete     = new Button();
         static private ContextMenu   m_Mnu           = new ContextMenu();
         static private MenuItem      menuItem1    = new MenuItem();
         static private MenuItem      menuItem2    = new MenuItem();
@@ -124,19 +124,19 @@ namespace syteren
            m_startUpPnl.Controls.Add(m_LbErr);
            
 
-           m_btnFix = new Button();
-           m_btnFix.Location = new Point(10, 330);
-           m_btnFix.Size = new Size(90, 35);
-           m_btnFix.Text = "Disable";
-           m_btnFix.Click +=new EventHandler(m_btnFix_Click) ;
-           m_startUpPnl.Controls.Add(m_btnFix);
+           m_btnDisable = new Button();
+           m_btnDisable.Location = new Point(10, 330);
+           m_btnDisable.Size = new Size(90, 35);
+           m_btnDisable.Text = "Disable";
+           m_btnDisable.Click +=new EventHandler(m_btnDisable_Click) ;
+           m_startUpPnl.Controls.Add(m_btnDisable);
 
-           m_btnRun = new Button();
-           m_btnRun.Location = new Point(110, 330);
-           m_btnRun.Size = new Size(90, 35);
-           m_btnRun.Text = "Delete";
-           m_btnRun.Click +=new EventHandler(m_btnRun_Click) ;
-           m_startUpPnl.Controls.Add(m_btnRun);
+           m_btnDelete = new Button();
+           m_btnDelete.Location = new Point(110, 330);
+           m_btnDelete.Size = new Size(90, 35);
+           m_btnDelete.Text = "Delete";
+           m_btnDelete.Click +=new EventHandler(m_btnDelete_Click) ;
+           m_startUpPnl.Controls.Add(m_btnDelete);
 
            m_Mnu.MenuItems.AddRange(new MenuItem[] { menuItem1, menuItem2 });
 
@@ -162,13 +162,13 @@ namespace syteren
        /// <summary>
        /// With no selection, key is "" and Delete matches no case, so it only reloads the list.
        /// </summary>
-       static private void m_btnRun_Click(Object sender, EventArgs e)
+       static private void m_btnDelete_Click(Object sender, EventArgs e)
        {
            Delete(name, key, value);
        }
 
 
-       static private void m_btnFix_Click(Object sender, EventArgs e)
+       static private void m_btnDisable_Click(Object sender, EventArgs e)
        {
            // status is empty before any row is clicked and again after each action.
            if (status == "")
@@ -258,12 +258,12 @@ namespace syteren
                if (temp == "disabled")
                {
                    status = "Enable";
-                   m_btnFix.Text = "Enable";
+                   m_btnDisable.Text = "Enable";
                }
                else
                {
                    status = "Disable";
-                   m_btnFix.Text = "Disable";
+                   m_btnDisable.Text = "Disable";
                }
            }
        }

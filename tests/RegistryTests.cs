@@ -20,7 +20,7 @@ namespace syteren.Tests
 		{
 			System.Drawing.Rectangle bounds = App.Ui(() => Find(list, name).Bounds);
 			App.MouseClick(list, MouseButtons.Left, bounds.X + 5, bounds.Y + 5);
-			App.Ui(() => App.Field<Button>(typeof(startup), "m_btnFix").PerformClick());
+			App.Ui(() => App.Field<Button>(typeof(startup), "m_btnDisable").PerformClick());
 		}
 
 		private static ListViewItem Find(ListView list, string name)
@@ -52,7 +52,7 @@ namespace syteren.Tests
 
 			System.Drawing.Rectangle bounds = App.Ui(() => Find(list, "TestApp").Bounds);
 			App.MouseClick(list, MouseButtons.Left, bounds.X + 5, bounds.Y + 5);
-			App.Ui(() => App.Field<Button>(typeof(startup), "m_btnRun").PerformClick());
+			App.Ui(() => App.Field<Button>(typeof(startup), "m_btnDelete").PerformClick());
 			Assert.Null(App.Ui(() => Find(list, "TestApp")));
 			Assert.Null(Registry.CurrentUser.OpenSubKey(Run).GetValue("TestApp"));
 
@@ -61,7 +61,7 @@ namespace syteren.Tests
 			App.Ui(() => startup.parseAllRegistrys());
 			bounds = App.Ui(() => Find(list, "OffApp").Bounds);
 			App.MouseClick(list, MouseButtons.Left, bounds.X + 5, bounds.Y + 5);
-			App.Click(App.Field<Button>(typeof(startup), "m_btnRun"));
+			App.Click(App.Field<Button>(typeof(startup), "m_btnDelete"));
 			App.Until(() => Find(list, "OffApp") == null);
 			Assert.Null(Registry.CurrentUser.OpenSubKey(@"Software\mrfix\startup").GetValue("OffApp"));
 		}
