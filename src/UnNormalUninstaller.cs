@@ -211,25 +211,25 @@ namespace syteren
 					return;
 				}
 				string[] subKeyNames = registryKey.GetSubKeyNames();
-				foreach (string text in subKeyNames)
+				foreach (string childName in subKeyNames)
 				{
 
 					this.m_progressbar.Invoke(new UpdateLabelCallback(this.updateText), new object[]
 					{
-						text
+						childName
 					});
 
 					// The Microsoft subkey and everything under it is skipped.
-					if (!(text == "Microsoft"))
+					if (childName != "Microsoft")
 					{
-						this.ParseRecursive(registryKey, text, sName);
-						if (Utils.compare1(sName, text))
+						this.ParseRecursive(registryKey, childName, sName);
+						if (Utils.compare1(sName, childName))
 						{
-							RegistryKey registryKey2 = registryKey.OpenSubKey(text);
-							UnNormalUninstaller.UnNormalUninstallList.Add(registryKey2);
+							RegistryKey matchKey = registryKey.OpenSubKey(childName);
+							UnNormalUninstaller.UnNormalUninstallList.Add(matchKey);
 							this.m_ListVew.Invoke(new UpdateFoundKey(this.FoundKey), new object[]
 							{
-								registryKey2
+								matchKey
 							});
 						}
 					}
@@ -250,46 +250,46 @@ namespace syteren
 		private void RetrieveRegKeys(RegistryKey key, string subkeyName, string searchName)
 		{
 			RegistryKey registryKey = key.OpenSubKey(subkeyName);
-			foreach (string text in registryKey.GetSubKeyNames())
+			foreach (string childName in registryKey.GetSubKeyNames())
 			{
-				if (!string.IsNullOrEmpty(text))
+				if (!string.IsNullOrEmpty(childName))
 				{
 					try
 					{
-						RegistryKey registryKey2 = registryKey.OpenSubKey(text);
-						if (registryKey2 == null)
+						RegistryKey child = registryKey.OpenSubKey(childName);
+						if (child == null)
 							continue;
-						foreach (string text2 in registryKey2.GetSubKeyNames())
+						foreach (string grandchildName in child.GetSubKeyNames())
 						{
-							if (!string.IsNullOrEmpty(text2))
+							if (!string.IsNullOrEmpty(grandchildName))
 							{
-								RegistryKey registryKey3 = registryKey2.OpenSubKey(text2);
-								if (registryKey3 == null)
+								RegistryKey grandchild = child.OpenSubKey(grandchildName);
+								if (grandchild == null)
 									continue;
 								this.m_ListVew.Invoke(new UpdateLabelCallback(this.updateText), new object[]
 								{
-									registryKey3.ToString()
+									grandchild.ToString()
 								});
-								if (Utils.compare1(searchName, text2))
+								if (Utils.compare1(searchName, grandchildName))
 								{
-									UnNormalUninstaller.UnNormalUninstallList.Add(registryKey3);
+									UnNormalUninstaller.UnNormalUninstallList.Add(grandchild);
 									this.m_ListVew.Invoke(new UpdateFoundKey(this.FoundKey), new object[]
 									{
-										registryKey3
+										grandchild
 									});
 								}
 								else
 								{
-									string[] valueNames = registryKey3.GetValueNames();
+									string[] valueNames = grandchild.GetValueNames();
 									foreach (string name in valueNames)
 									{
-										string text3 = registryKey3.GetValue(name) as string;
-										if (!string.IsNullOrEmpty(text3) && Utils.compare1(searchName, text3))
+										string data = grandchild.GetValue(name) as string;
+										if (!string.IsNullOrEmpty(data) && Utils.compare1(searchName, data))
 										{
-											UnNormalUninstaller.UnNormalUninstallList.Add(registryKey3);
+											UnNormalUninstaller.UnNormalUninstallList.Add(grandchild);
 											this.m_ListVew.Invoke(new UpdateFoundKey(this.FoundKey), new object[]
 											{
-												registryKey3
+												grandchild
 											});
 											// One matching value is enough, and break keeps the key
 											// from being listed more than once here.
@@ -297,12 +297,12 @@ namespace syteren
 										}
 									}
 									// Found keys stay open until Next removes them.
-									if (!UnNormalUninstaller.UnNormalUninstallList.Contains(registryKey3))
-										registryKey3.Close();
+									if (!UnNormalUninstaller.UnNormalUninstallList.Contains(grandchild))
+										grandchild.Close();
 								}
 							}
 						}
-						registryKey2.Close();
+						child.Close();
 					}
 					catch (System.Security.SecurityException)
 					{
@@ -324,34 +324,34 @@ namespace syteren
 			}
 			string[] subKeyNames = registryKey.GetSubKeyNames();
 
-			foreach (string text in subKeyNames)
+			foreach (string childName in subKeyNames)
 			{
 
 				m_progressbar.Invoke(new UpdateLabelCallback(updateText), new object[]
 				{
-					text
+					childName
 				});
 				// Classes subtrees are never descended.
-				if (!(text == "Classes"))
+				if (childName != "Classes")
 				{
 					// Children are searched before this child's own name is tested, so deeper
 					// matches reach the list first.
-					this.ParseRecursive(registryKey, text, searchName);
+					this.ParseRecursive(registryKey, childName, searchName);
 
-					if (Utils.compare1(searchName, text))
+					if (Utils.compare1(searchName, childName))
 					{
-						RegistryKey registryKey2 = registryKey.OpenSubKey(text);
-						UnNormalUninstaller.UnNormalUninstallList.Add(registryKey2);
+						RegistryKey matchKey = registryKey.OpenSubKey(childName);
+						UnNormalUninstaller.UnNormalUninstallList.Add(matchKey);
 						this.m_ListVew.Invoke(new UpdateFoundKey(this.FoundKey), new object[]
 						{
-							registryKey2
+							matchKey
 						});
 					}
 					string[] valueNames = registryKey.GetValueNames();
 					foreach (string name in valueNames)
 					{
-						string text2 = registryKey.GetValue(name) as string;
-						if (!string.IsNullOrEmpty(text2) && Utils.compare1(searchName, text2))
+						string data = registryKey.GetValue(name) as string;
+						if (!string.IsNullOrEmpty(data) && Utils.compare1(searchName, data))
 						{
 							UnNormalUninstaller.UnNormalUninstallList.Add(registryKey);
 							this.m_ListVew.Invoke(new UpdateFoundKey(this.FoundKey), new object[]
@@ -367,8 +367,7 @@ namespace syteren
 		private void FoundKey(RegistryKey key)
 		{
 			// Shows the key's full name, for example HKEY_LOCAL_MACHINE\SOFTWARE\Vendor\Product.
-			ListViewItem value = new ListViewItem(key.ToString());
-			this.m_ListVew.Items.Add(value);
+			this.m_ListVew.Items.Add(new ListViewItem(key.ToString()));
 		}
 
 		private void button2_Click(object sender, EventArgs e)
