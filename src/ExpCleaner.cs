@@ -15,7 +15,6 @@ namespace syteren
             {
                 foreach (string s in rk.GetValueNames())
                 {
-                    string str = rk.ToString() + "\\" + s;
                     count++;        
                 }
                 rk.Close();
@@ -53,7 +52,6 @@ namespace syteren
             try { 
                 foreach (string s in rk.GetValueNames())
                 {
-                    string str = rk.ToString() + "\\" + s;                   
                     count++;
                 }
                 rk.Close();
@@ -90,7 +88,6 @@ namespace syteren
             try { 
                 foreach (string s in rk.GetValueNames())
                 {
-                    string str = rk.ToString() + "\\" + s;
                     count++;
                 }
                 rk.Close();
@@ -134,7 +131,6 @@ namespace syteren
                     _rk = rk.OpenSubKey(s);
                     foreach (string _s in _rk.GetValueNames())
                     {
-                        string str = _rk.ToString() + "\\" + _s;
                         count++;
                     }
                     _rk.Close();

@@ -184,10 +184,9 @@ namespace syteren
 				regkey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Internet Explorer\TypedURLs");
 				// If the key is absent, OpenSubKey returns null and this throws; the catch leaves
 				// the count at zero.
-				string[] Temp1 = regkey.GetValueNames();
-				foreach (string temp1 in Temp1)
+				foreach (string name in regkey.GetValueNames())
 				{
-					regkey.GetValue(temp1);
+					regkey.GetValue(name);
 					count++;
 				}
 				regkey.Close();
@@ -208,10 +207,9 @@ namespace syteren
 
 			try
 			{
-				string[] Temp1 = regkey.GetValueNames();
-				foreach (string temp1 in Temp1)
+				foreach (string name in regkey.GetValueNames())
 				{
-					regkey.DeleteValue(temp1);
+					regkey.DeleteValue(name);
 				}
 				regkey.Close();
 			}

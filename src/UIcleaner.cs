@@ -304,11 +304,8 @@ namespace syteren
 				 if(node == null || !node.Checked){
 				 	return;
 				 }
-				 string parent;
-				 
 				 if(node.Parent != null){
-				 	parent = node.Parent.Text;
-				 	switch (parent) {
+				 	switch (node.Parent.Text) {
 				 		case "Google Chrome":
 				 		  MessageBox.Show("Please make sure to close Google Chrome before cleaning!", "Mr.Fix", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				 		  break;
@@ -323,8 +320,7 @@ namespace syteren
 				 	}
 				 }else{
 				 	//if it's the parent
-				 	string parent1 = node.Text;
-				 	 switch (parent1) {
+				 	 switch (node.Text) {
 				 		case "Google Chrome":
 				 		  MessageBox.Show("Please make sure to close Google Chrome before cleaning!", "Mr.Fix", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				 		  break;
