@@ -65,8 +65,7 @@ public class ThreeStateTreeView : TreeView
 
                     if (e.Node is ThreeStateTreeNode)
                     {
-                        ThreeStateTreeNode NewState = e.Node as ThreeStateTreeNode;
-                        NewState.Toggle();
+                        ((ThreeStateTreeNode)e.Node).Toggle();
                     }
                     break;
             }

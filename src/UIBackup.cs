@@ -287,8 +287,7 @@ namespace syteren
 
             foreach (String file in filePaths)
             {
-                FileInfo fileInfoReg = null;
-                fileInfoReg = new FileInfo(file);
+                FileInfo fileInfoReg = new FileInfo(file);
                 ListViewItem item = new ListViewItem(Utils.GetFileName(file));
                 // Keyed by the same text shown in the row, since the menu handlers look up by that
                 // text.

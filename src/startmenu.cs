@@ -186,8 +186,7 @@ namespace syteren
                 
                 // Only the .lnk file is deleted, never its target. The rescan and repopulate then
                 // bring the list, lookup and error count back in line with disk.
-                FileInfo FolderPath = new FileInfo(link.ShortcutPath);
-                FolderPath.Delete();
+                new FileInfo(link.ShortcutPath).Delete();
                 parseStartMenu();
                 populateListView();
             }
@@ -240,8 +239,7 @@ namespace syteren
             {
                 ShortcutDetails link = (ShortcutDetails)m_col.GetValue(m_strSelected);
 
-                FileInfo FolderPath = new FileInfo(link.ShortcutPath);
-                FolderPath.Delete();
+                new FileInfo(link.ShortcutPath).Delete();
                 parseStartMenu();
                 populateListView();
             }
@@ -308,7 +306,7 @@ namespace syteren
 
                     // A zero handle means no icon was extracted. The default icon keeps the
                     // one-image-per-item count intact.
-                    if (IconPtr != (IntPtr)0)
+                    if (IconPtr != IntPtr.Zero)
                     { 
                         Icon ic1 = Icon.FromHandle(IconPtr);
                         m_ImgList.Images.Add(ic1.ToBitmap());
@@ -351,8 +349,7 @@ namespace syteren
             string[] temp1 = temp[0].Split(new char[]{'/'});
             string[] temp2 = temp1[0].Split(new char[]{'('});
             // A path that names a file keeps its parentheses, as in C:\Program Files (x86)\app.exe.
-            string str = File.Exists(temp1[0].Trim()) ? temp1[0].Trim() : temp2[0].Trim();
-            return str;
+            return File.Exists(temp1[0].Trim()) ? temp1[0].Trim() : temp2[0].Trim();
         }
 
 
@@ -368,11 +365,10 @@ namespace syteren
                 if (file.ToLower().Contains("install") == false)
                 {
                     IWshShortcut link = (IWshShortcut)shell.CreateShortcut(file);
-                    String str = link.TargetPath.ToString();
 
                     // This test is case-sensitive and matches ".exe" anywhere in the target. A
                     // shortcut with an empty target never passes it.
-                    if(str.Contains(".exe"))
+                    if(link.TargetPath.Contains(".exe"))
                     {
                             ShortcutDetails slink = new ShortcutDetails();
                             slink.Name = System.IO.Path.GetFileNameWithoutExtension(file);
@@ -417,8 +413,7 @@ namespace syteren
                             if (f.ToLower().Contains("install") == false)
                             {
                                 IWshShortcut link = (IWshShortcut)shell.CreateShortcut(f);
-                                String str = link.TargetPath.ToString();
-                                if (str.Contains(".exe"))
+                                if (link.TargetPath.Contains(".exe"))
                                 {
                                     ShortcutDetails slink = new ShortcutDetails();
                                     slink.Name = System.IO.Path.GetFileNameWithoutExtension(f);
