@@ -252,15 +252,13 @@ namespace syteren
 				{
 					kk = k.OpenSubKey( "DisallowRun", true);
                 }
-                String NewBrowser;
                 // Each value's data is one program name. A value that is not a string makes the
                 // cast throw and ends in the warning.
                 foreach (string kName in kk.GetValueNames())
                 {
                     if (!string.IsNullOrEmpty(kName))
                     {
-                        NewBrowser = (string)kk.GetValue(kName);
-                        m_copyList.Add(NewBrowser);
+                        m_copyList.Add((string)kk.GetValue(kName));
                     }
                 }
                 // All three must be present. Blocking only some of them still reports "0".
@@ -379,13 +377,11 @@ namespace syteren
 				{ 
 					kk = k.OpenSubKey( "DisallowRun", true);
 				}
-				String NewRegedot;
 				foreach (string kName in kk.GetValueNames())
 				{
 					if (!string.IsNullOrEmpty(kName))
 					{
-						NewRegedot = (string)kk.GetValue(kName);
-						m_copyList.Add( NewRegedot );
+						m_copyList.Add((string)kk.GetValue(kName));
 					}
 				}
                 kk.Close(); k.Close(); key.Close();
@@ -744,7 +740,7 @@ namespace syteren
         /// </summary>
         public static string checkVistaDelete()
         {
-            Object xpyes = null;
+            Object delete = null;
 			try
 			{
                 RegistryKey key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer\BitBucket\Volume", true);
@@ -752,7 +748,7 @@ namespace syteren
                 foreach (string StartGUID in key.GetSubKeyNames())
                 {
                     keyR = key.OpenSubKey( StartGUID );
-                    xpyes = keyR.GetValue("NukeOnDelete");
+                    delete = keyR.GetValue("NukeOnDelete");
                     keyR.Close();
                 }
                 key.Close();
@@ -762,7 +758,7 @@ namespace syteren
                 MessageBox.Show("Permanent delete Fails to gerate!", "Mr.Fix", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 			// Empty, so the row is left out, when no volume gave a value.
-			return Convert.ToString(xpyes);
+			return Convert.ToString(delete);
 		}
 		
 		/// <summary>
@@ -909,7 +905,7 @@ namespace syteren
         /// </summary>
         public static string checkUSB()
         {
-            Object useYes = null;
+            Object writeProtect = null;
 			try
 			{
                 RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control", true);
@@ -918,15 +914,15 @@ namespace syteren
                 {
                     k = key.CreateSubKey("StorageDevicePolicies");
                     k.SetValue("WriteProtect", 0);
-                    useYes = k.GetValue("WriteProtect");
+                    writeProtect = k.GetValue("WriteProtect");
                 }
                 else
                 {
                     k = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\StorageDevicePolicies", true);
-                    useYes = k.GetValue("WriteProtect");
+                    writeProtect = k.GetValue("WriteProtect");
                 }
                 k.Close(); key.Close();
-                return useYes.ToString();
+                return writeProtect.ToString();
 			}
 			catch 
             {
@@ -1030,13 +1026,11 @@ namespace syteren
                 {
                     kk = k.OpenSubKey("DisallowRun", true);
                 }
-                String NewPlayer;
                 foreach (string kName in kk.GetValueNames())
                 {
                     if (!string.IsNullOrEmpty(kName))
                     {
-                        NewPlayer = (string)kk.GetValue(kName);
-                        m_copyList.Add(NewPlayer);
+                        m_copyList.Add((string)kk.GetValue(kName));
                     }
                 }
                 kk.Close(); k.Close(); key.Close();
