@@ -164,7 +164,6 @@ namespace syteren
 					break;
 			}
 			
-			IntPtr hNewKey = IntPtr.Zero;
 			int ret = RegSetValueEx( hKey, valueName, IntPtr.Zero, RegistryValueKind.String, value, (value.Length + 1)  *  NativeBytesPerCharacter );
 			RegCloseKey(hKey);
 			return ret;

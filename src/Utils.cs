@@ -314,8 +314,7 @@ namespace syteren
         /// </summary>
         private static String Mid(String s, int a, int b)
         {
-            String Result = s.Substring(a - 1, b);
-            return Result;
+            return s.Substring(a - 1, b);
         }
 
         /// <summary>
@@ -415,8 +414,7 @@ namespace syteren
 
         public static bool checkDuplicate(List<string> RegList, string keyName)
          {
-             bool isDuplicate = RegList.Exists(s => s == keyName);
-             return isDuplicate;
+             return RegList.Exists(s => s == keyName);
          }
 
         public static string removeblank(string s)
