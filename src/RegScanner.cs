@@ -10,7 +10,7 @@ namespace syteren
 	/// The registry scanner behind the Registry page. Each InitX lists what ScanX will check and
 	/// tells UIRegCleaner.SetCount one step per entry plus one for the category, so a category
 	/// with nothing in it still finishes the scan. Each ScanX takes exactly those steps and hands
-	/// every invalid entry to UIRegCleaner.StoreInvalidErr2. All calls that touch controls go
+	/// every invalid entry to UIRegCleaner.StoreInvalidErr. All calls that touch controls go
 	/// through Invoke on UIRegCleaner.m_progressbar, and nothing throws out of a Scan.
 	/// </summary>
 	class RegScanner
@@ -291,7 +291,7 @@ namespace syteren
 					{
 						error++;
 						RegistryKey key = errtype == "key" ? e.Key.OpenSubKey(e.Name) : e.Key;
-						UIRegCleaner.m_progressbar.Invoke(new StoreInvalidErr(UIRegCleaner.StoreInvalidErr2), new object[] { key, errtype == "key" ? err : e.Name, type, errtype });
+						UIRegCleaner.m_progressbar.Invoke(new StoreInvalidErr(UIRegCleaner.StoreInvalidErr), new object[] { key, errtype == "key" ? err : e.Name, type, errtype });
 						UIRegCleaner.m_progressbar.Invoke(new UpdateErrorCount(UIRegCleaner.UpdateErrorCount), new object[] { error });
 					}
 				}

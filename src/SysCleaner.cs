@@ -29,7 +29,7 @@ namespace syteren
                 {
                     Shell32.FolderItem oFI = oFolder.Items().Item(nCounter);
                     string FileSize = oFolder.GetDetailsOf(oFI, 3);
-                    size += Utils.COnvertBytes(FileSize);
+                    size += Utils.ConvertBytes(FileSize);
 
                     count++;
                 }

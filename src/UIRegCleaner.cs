@@ -86,7 +86,7 @@ namespace syteren
 		private static PictureBox m_PicReg = null;
         private static PictureBox m_progress = new PictureBox();
         /// <summary>
-        /// Keys already listed in this scan, one per row. StoreInvalidErr2 refuses a key found
+        /// Keys already listed in this scan, one per row. StoreInvalidErr refuses a key found
         /// here, so this list must be cleared together with m_ErrList.
         /// </summary>
         private static List<String> m_copyList = new List<string>();
@@ -107,7 +107,7 @@ namespace syteren
         private static int m_countsection = 0;
 
 		/// <summary>
-		/// Entries found by the scan, keyed by value text or key path (see StoreInvalidErr2). Fix
+		/// Entries found by the scan, keyed by value text or key path (see StoreInvalidErr). Fix
 		/// Now moves the checked ones into m_FixErrList.
 		/// </summary>
 		private static MyCollection m_ErrList = null;
@@ -336,7 +336,7 @@ namespace syteren
 		}
 
 		// ******* Error paths ******* 
-		public static void StoreInvalidErr2(RegistryKey hKeyErr, string ValueErr, string type, string errtype)
+		public static void StoreInvalidErr(RegistryKey hKeyErr, string ValueErr, string type, string errtype)
 		{
 			// Adds one invalid entry as a checked row and records it in m_ErrList. "value" entries
 			// are keyed by ValueErr and tagged 1; "key" entries are keyed by the key path and
@@ -1473,7 +1473,7 @@ namespace syteren
 
 		/// <summary>
 		/// Moves each checked row's entry from m_ErrList to m_FixErrList, using the row Tag (1 or
-		/// 2, set by StoreInvalidErr2) to pick the column holding the key. An empty key ends the
+		/// 2, set by StoreInvalidErr) to pick the column holding the key. An empty key ends the
 		/// loop, so later checked rows stay behind. CancelBackup moves them back.
 		/// </summary>
 		private void GenerateFixErrList()

@@ -570,7 +570,7 @@ namespace syteren
 						case 31:
 					      m_cleanCount++;
 						  m_progressbar.Maximum += 1;
-						  threadClean = new Thread(new ThreadStart(cleanSafariFromInformation));
+						  threadClean = new Thread(new ThreadStart(cleanSafariFormInformation));
 						  threadClean.Start();
 						  break;
 						default:
@@ -591,7 +591,7 @@ namespace syteren
 			m_tvSys1.Invoke(new UpdateProgressbarDelegate(UpdateCleanProgressbar));	
 		}
 		
-		public static void cleanSafariFromInformation(){
+		public static void cleanSafariFormInformation(){
 			SafariCleaner.cleanFormInformation();
 			m_tvSys1.Invoke(new UpdateProgressbarDelegate(UpdateCleanProgressbar));	
 		}

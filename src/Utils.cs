@@ -78,7 +78,7 @@ namespace syteren
         /// removed, and the result is multiplied by 1024, so "1,234 KB" gives 1263616. Null or
         /// unparseable input returns 0.
         /// </summary>
-        public static long COnvertBytes(string size)
+        public static long ConvertBytes(string size)
         {
             long retVal = 0;
             try

@@ -264,14 +264,14 @@ namespace syteren
             ShortcutObjList.Clear();
             m_col.Clear();
 
-            // RecursiveSearch1 only reads .lnk files inside subfolders of the folder it is given,
+            // RecursiveSearch only reads .lnk files inside subfolders of the folder it is given,
             // never those directly in it. The top level of each Programs folder is therefore
             // scanned here. There is no try block here, so a missing folder throws out of
             // parseStartMenu.
             foreach (String path in _programs_path)
             {
-                SearhFiles1(System.IO.Path.Combine(path, _programs_folder));
-                RecursiveSearch1(System.IO.Path.Combine(path, _programs_folder));
+                SearchFiles(System.IO.Path.Combine(path, _programs_folder));
+                RecursiveSearch(System.IO.Path.Combine(path, _programs_folder));
             }
         }
         public static void populateListView()
@@ -353,7 +353,7 @@ namespace syteren
         }
 
 
-        private static void SearhFiles1(string sdir)
+        private static void SearchFiles(string sdir)
         {
             WshShell shell = new WshShellClass();
 
@@ -395,7 +395,7 @@ namespace syteren
 
         // Recursively search for all files in all folders that end with
         // ".lnk" which is the extension of a MS Shortcut.
-        private static void RecursiveSearch1(string sDir)
+        private static void RecursiveSearch(string sDir)
         {
             WshShell shell = new WshShellClass();
             
@@ -441,7 +441,7 @@ namespace syteren
                         Console.WriteLine(e.Message);
                     }
                     // Files in d were handled above, and this call handles d's subfolders.
-                    RecursiveSearch1(d);
+                    RecursiveSearch(d);
                 }
             }
             catch(Exception e)
